@@ -1,0 +1,59 @@
+using System;
+
+namespace Moon.Wwise
+{
+    /// <summary>
+    /// Snapshot of a zone taken at construction: the object, its Unity instance ID and its Version.
+    /// A later change to the zone does not alter a copy already held.
+    /// </summary>
+    public readonly struct AudioEmitterZoneReference : IEquatable<AudioEmitterZoneReference>
+    {
+        private readonly AudioEmitterZone _zone;
+        private readonly int _zoneInstanceId;
+        private readonly long _version;
+
+        public AudioEmitterZoneReference(AudioEmitterZone zone)
+        {
+            _zone = zone;
+            // A null zone yields instance ID 0 and version 0, so a default struct and a reference
+            // built from null hold the same values.
+            _zoneInstanceId = zone != null ? zone.GetInstanceID() : 0;
+            _version = zone != null ? zone.Version : 0;
+        }
+
+        public bool IsValid
+        {
+            get { return default; }
+        }
+
+        public AudioEmitterZone Zone
+        {
+            get { return _zone; }
+        }
+
+        public int ZoneInstanceId
+        {
+            get { return _zoneInstanceId; }
+        }
+
+        public long Version
+        {
+            get { return _version; }
+        }
+
+        public bool Equals(AudioEmitterZoneReference other)
+        {
+            return default;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return default;
+        }
+
+        public override int GetHashCode()
+        {
+            return default;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System.IO;
+
+public class MurmurHash2
+{
+    /// <summary>
+    /// Standard MurmurHash2 mixing constant, used together with a 24-bit shift in each mixing
+    /// round.
+    /// </summary>
+    private const uint Multiplier = 1540483477u;
+
+    private const int Shift = 24;
+
+    /// <summary>
+    /// Reads size bytes from the reader and hashes them without a seed.
+    /// </summary>
+    public static uint Hash(BinaryReader reader, int size)
+    {
+        return 0u;
+    }
+
+    public static uint Hash(byte[] data)
+    {
+        return 0u;
+    }
+
+    public static uint Hash(BinaryReader reader, int size, uint seed)
+    {
+        return 0u;
+    }
+
+    public static uint Hash(byte[] data, uint seed)
+    {
+        return 0u;
+    }
+}
