@@ -20,7 +20,7 @@ namespace Moon.Wwise
                 Id = id;
             }
 
-            public bool IsValid => Listener.IsAssigned && Listener.Get().Value.IsNotDestroyed;
+            public bool IsValid => Listener.IsBound && Listener.Get().Value.IsNotDestroyed;
 
             public bool ShouldBeUpdatedThisFrame => true;
 
@@ -47,7 +47,7 @@ namespace Moon.Wwise
                 return;
 
             // Both pools are sized once from config and are never grown afterwards.
-            m_listenerSyncTasks = new ListenerSyncTask[config.maximumNumberListeners];
+            m_listenerSyncTasks = new ListenerSyncTask[WwiseMoonSettings.MaxListenerSyncTasks];
             for (int i = 0; i < m_listenerSyncTasks.Length; i++)
                 m_listenerSyncTasks[i] = new ListenerSyncTask(i + 1);
 
@@ -75,7 +75,7 @@ namespace Moon.Wwise
             for (int i = 0; i < m_listenerSyncTasks.Length; i++)
                 if (m_listenerSyncTasks[i].IsValid == false)
                 {
-                    m_listenerSyncTasks[i].Bind(listener.WrapSmart(), frameQuantization);
+                    m_listenerSyncTasks[i].Bind(new SoundHostReference(listener), frameQuantization);
                     return;
                 }
 

@@ -21,7 +21,7 @@ namespace Moon.Wwise
         /// <summary>
         /// A task is free for reuse once its host is unassigned or destroyed.
         /// </summary>
-        public bool IsValid => Host.IsAssigned && Host.Get().Value.IsNotDestroyed;
+        public bool IsValid => Host.IsBound && Host.Get().Value.IsNotDestroyed;
 
         public bool ShouldBeUpdatedThisFrame => true;
 

@@ -25,6 +25,13 @@ namespace Moon.Wwise
         public ulong GameObject { get; }
         public ulong Id { get; private set; }
 
+        public SpeakerType SpeakerType { get; set; }
+        public bool IsDiegetic { get; set; }
+        public string MultiEffectorKeyword { get; set; }
+        public EffectorZones EffectorZones { get; } = new EffectorZones();
+
+        public string GetName() => name;
+
         protected virtual void OnEnable() { }
 
         protected void OnDisable() { }

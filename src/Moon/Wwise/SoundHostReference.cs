@@ -7,11 +7,32 @@ namespace Moon.Wwise
     /// </summary>
     public readonly struct SoundHostReference : IEquatable<SoundHostReference>
     {
-        public SoundHostReference(ISoundHost host) : this() { }
-        public bool IsValid { get; }
-        public bool Equals(SoundHostReference other) { return default; }
-        public override bool Equals(object obj) { return default; }
-        public override int GetHashCode() { return default; }
+        public SoundHostReference(ISoundHost host) : this()
+        {
+            Host = host;
+            ASHost = host as ArtificialSoundHost;
+            RealHost = host as SoundHost;
+            Version = host?.Version ?? 0;
+            IsBound = host != null;
+        }
+
+        /// <summary>
+        /// Bound to a host that is still active and has not changed Version since.
+        /// </summary>
+        public bool IsValid => IsBound && Host.IsActive && Host.Version == Version;
+        public bool Equals(SoundHostReference other) { return ReferenceEquals(Host, other.Host) && Version == other.Version; }
+        public override bool Equals(object obj) { return obj is SoundHostReference other && Equals(other); }
+        public override int GetHashCode() { return HashCode.Combine(Host, Version); }
+
+        /// <summary>
+        /// The host's engine game object id, so a reference can be passed wherever the engine takes one.
+        /// </summary>
+        public static implicit operator ulong(SoundHostReference reference) => reference.IsBound ? reference.Host.Id : 0;
+
+        public ulong Name() => this;
+        public string GetName() => IsBound ? Host.GetName() : "<unbound>";
+        public string GetDesignation() => $"{GetName()} (id {Name()}, version {Version})";
+        public SoundHostView? Get() => IsBound ? new SoundHostView(this) : null;
 
         /// <summary>
         /// Host is an ISoundHost; ASHost and RealHost keep the concrete types separately.

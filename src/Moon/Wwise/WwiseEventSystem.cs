@@ -7,7 +7,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
-using static Moon.Wwise.MoonWwiseTypes;
+using Moon.Wwise.MoonWwiseTypes;
+using Ak.Wwise.Manifest;
 
 namespace Moon.Wwise
 {
@@ -18,6 +19,23 @@ namespace Moon.Wwise
         private static List<uint> s_openSequences = new List<uint>();
 
         private uint[] m_playingIds;
+
+        /// <summary>
+        /// Each event fired through this system: its id and where it was fired.
+        /// </summary>
+        public readonly EventFeed<FiredEvent> Fired = new EventFeed<FiredEvent>();
+
+        public readonly struct FiredEvent
+        {
+            public readonly uint EventId;
+            public readonly Vector3 Position;
+
+            public FiredEvent(uint eventId, Vector3 position)
+            {
+                EventId = eventId;
+                Position = position;
+            }
+        }
 
         internal class SoundHandleProtected
         {
@@ -67,11 +85,11 @@ namespace Moon.Wwise
                 // here leaves an event already posted under m_postId.
                 if (seqArgs != null && seqArgs.Length != 0)
                 {
-                    if (!m_event.IsValid)
+                    if (!m_event.IsValid())
                     {
                         throw new ArgumentException($"{m_event.Name} Invalid wise event (sequence operation), cannot call Play for {m_host.GetName()}");
                     }
-                    if (!MoonWwiseTypes.HasFlag(m_event.Flags, EventFlags.IsSequence))
+                    if (!m_event.Flags.HasFlag(MediaItemFlags.IsSequence))
                     {
                         throw new ArgumentException(m_event.Name + " is not a valid sequence and can not have sequence elements, set to script/debug only, cannot call Play");
                     }
@@ -235,12 +253,12 @@ namespace Moon.Wwise
                 {
                     throw new InvalidOperationException($"Tried to bound {wiseEvent.Name} but handle was already assigned to: {m_event.Name}, {m_host.GetDesignation()}");
                 }
-                if (!wiseEvent.IsValid)
+                if (!wiseEvent.IsValid())
                 {
                     throw new ArgumentException($"{wiseEvent.Name} Tried to bound wise event but was invalid, cannot call Play for {host.GetName()}");
                 }
                 m_event = wiseEvent;
-                m_host = SoundHostReference.Create(host);
+                m_host = new SoundHostReference(host);
                 // The first Bind moves the version from -1 to 0 and each later Bind adds one, so a
                 // handle struct made before a rebind no longer matches (for example, a struct
                 // holding version 2 fails Validate once the slot is rebound to version 3).
@@ -255,6 +273,13 @@ namespace Moon.Wwise
                 // DispatchAction.
                 m_postId = 0u;
                 return version;
+            }
+
+            public long BindSequence(ISoundHost host, uint sequenceId, bool leaveSeqOpen)
+            {
+                m_host = new SoundHostReference(host);
+                m_postId = sequenceId;
+                return m_version = 0;
             }
 
             private void CloseDynamicSequence()
@@ -304,6 +329,16 @@ namespace Moon.Wwise
                 m_handle = sndHandle;
                 m_handleVersion = handleVersion;
                 m_triggered = false;
+            }
+
+            /// <summary>
+            /// A handle on a dynamic sequence already opened and playing on the host.
+            /// </summary>
+            public DialogueEventSoundHandle(ISoundHost host, uint sequenceId, bool leaveSeqOpen)
+            {
+                m_handle = new SoundHandleProtected();
+                m_handleVersion = m_handle.BindSequence(host, sequenceId, leaveSeqOpen);
+                m_triggered = sequenceId != 0;
             }
 
             public void Play(object context, uint[] seqArgs, int? fadeTime, AkCurveInterpolation? fadeType, bool? leaveSeqOpen)
@@ -601,7 +636,7 @@ namespace Moon.Wwise
             uint num = 0u;
             if (AkSoundEngine.IsInitialized())
             {
-                num = AkSoundEngine.PostEvent(wiseEventId, SoundHostReference.Create(host), 0u, null, null);
+                num = AkSoundEngine.PostEvent(wiseEventId, new SoundHostReference(host), 0u, null, null);
                 if (num == 0)
                 {
                     WwiseTracing.LogWarning($"{wiseEventId} event was not found fired, caching.");
@@ -625,7 +660,7 @@ namespace Moon.Wwise
         public DialogueEventSoundHandle AllocateHandle(DialogueEventReference wiseEvent, ISoundHost host)
         {
             SoundHandleProtected freeSoundHandle = GetFreeSoundHandle();
-            long handleVersion = freeSoundHandle.Bind(wiseEvent.Event, host);
+            long handleVersion = freeSoundHandle.Bind(wiseEvent, host);
             if (host.Equals(default(ISoundHost)))
             {
                 throw new InvalidOperationException("Host is invalid, cannot bind sound");
@@ -661,7 +696,7 @@ namespace Moon.Wwise
         {
             // fadeTime is in seconds and is converted to whole milliseconds, so 0.25f becomes 250
             // and any fraction of a millisecond is dropped.
-            AkSoundEngine.ExecuteActionOnAll(SoundHostReference.Create(host), AkActionOnEventType.AkActionOnEventType_Stop, (int)(fadeTime * 1000f), fadeCurve);
+            AkSoundEngine.ExecuteActionOnAll(new SoundHostReference(host), AkActionOnEventType.AkActionOnEventType_Stop, (int)(fadeTime * 1000f), fadeCurve);
         }
 
         public void Update()

@@ -1,4 +1,5 @@
 namespace Moon.Wwise {
+    using Moon.Common.Log;
     using Newtonsoft.Json;
     using UnityEngine;
 
@@ -36,14 +37,14 @@ namespace Moon.Wwise {
 
             // Subsystems are set up before the engine loads its configuration file, so they exist
             // before the sound engine starts.
-            Events.Initiliaze();
+            Events.Initialize(akConfig);
             Objects.Initialize();
-            SoundBanks.Initialize();
+            SoundBanks.Initialize(akConfig);
             // The panning rule is set both before and after LoadConfigurationFileAndInit, so the
             // speaker rule applies to the init call and stays on the settings object afterwards.
-            akConfig.DefaultPanningRule = AkModulePanningRule.AkPanningRule_Speakers;
+            akConfig.DefaultPanningRule = AkPanningRule.AkPanningRule_Speakers;
             AkInitializer.LoadConfigurationFileAndInit(akConfig);
-            akConfig.DefaultPanningRule = AkModulePanningRule.AkPanningRule_Speakers;
+            akConfig.DefaultPanningRule = AkPanningRule.AkPanningRule_Speakers;
             Engine.Initialize();
             Engine.IsInitialized = true;
             // Dumps the final settings as indented JSON at warning level, so it shows up whatever
@@ -99,7 +100,7 @@ namespace Moon.Wwise {
         public static void InitiateDefaultDevSoundHost(GameObject wWiseBootstrap) {
             var listener = new GameObject($"{wWiseBootstrap.name}_DefaultSoundHost");
             listener.transform.SetParent(wWiseBootstrap.transform);
-            var scriptListener = listener.AddComponent<WwiseListenerImplementor>();
+            var scriptListener = listener.AddComponent<SoundListener>();
             listener.AddComponent<AkAudioListener>();
             Wwise.Current.DefaultDevSoundHost = scriptListener;
         }

@@ -25,7 +25,7 @@ namespace Moon.Wwise
                 Id = id;
             }
 
-            public bool IsGlobal => !Host.IsAssigned;
+            public bool IsGlobal => !Host.IsBound;
 
             public bool IsValid => Getter != null && (IsGlobal || Host.Get().Value.IsNotDestroyed);
 
@@ -58,11 +58,11 @@ namespace Moon.Wwise
         public int ActiveRTPCTasks => m_validRTPCSyncTaskSize;
         public int MaxRTPCTasks => m_rtpcSyncTasks.Length;
 
-        public int ActiveListenerZones => m_zoneProcessor.GetListeners().Count;
-        public int MaxListenerZones => m_zoneProcessor.GetListeners().Capacity;
+        public int ActiveListenerZones => m_zoneProcessor.ActiveListenerZones;
+        public int MaxListenerZones => m_zoneProcessor.MaxListenerZones;
 
-        public int ActiveEmitterZones => m_zoneProcessor.GetEmitters().Count;
-        public int MaxEmitterZones => m_zoneProcessor.GetEmitters().Capacity;
+        public int ActiveEmitterZones => m_zoneProcessor.ActiveEmitterZones;
+        public int MaxEmitterZones => m_zoneProcessor.MaxEmitterZones;
 
         public void UseZoneSyncProcessor(ZoneProcessor processor)
         {
@@ -84,15 +84,15 @@ namespace Moon.Wwise
             if (config == null)
                 return;
 
-            m_rtpcSyncTasks = new RtpcSyncTask[config.MoonDevDefaultInitializationSettings.maxRtpcSyncTasks];
+            m_rtpcSyncTasks = new RtpcSyncTask[WwiseMoonSettings.MaxRtpcSyncTasks];
             for (int i = 0; i < m_rtpcSyncTasks.Length; i++)
                 m_rtpcSyncTasks[i] = new RtpcSyncTask(i + 1);
 
-            m_positionSyncTasks = new PositionSyncTask[config.MoonDevDefaultInitializationSettings.maxPositionSyncTasks];
+            m_positionSyncTasks = new PositionSyncTask[WwiseMoonSettings.MaxPositionSyncTasks];
             for (int i = 0; i < m_positionSyncTasks.Length; i++)
                 m_positionSyncTasks[i] = new PositionSyncTask(i + 1) { Effectors = new System.Collections.Generic.HashSet<int>() };
 
-            m_zoneProcessor.Initialize(config.ZoneProcessorConfiguration);
+            m_zoneProcessor.Initialize(config);
 
             if (m_listenerSyncProcessor != null)
                 m_listenerSyncProcessor.Initialize(config);
@@ -103,7 +103,7 @@ namespace Moon.Wwise
             for (int i = 0; i < m_rtpcSyncTasks.Length; i++)
                 if (m_rtpcSyncTasks[i].IsValid == false)
                 {
-                    m_rtpcSyncTasks[i].Bind(target, getter, host.WrapSmart(), frameQuantinization);
+                    m_rtpcSyncTasks[i].Bind(target, getter, new SoundHostReference(host), frameQuantinization);
                     // The active range only grows here; slots above the highest one ever bound are
                     // never visited by UpdateRtpcTasks.
                     if (i >= m_validRTPCSyncTaskSize)
@@ -137,7 +137,7 @@ namespace Moon.Wwise
             for (int i = 0; i < m_positionSyncTasks.Length; i++)
                 if (m_positionSyncTasks[i].IsValid == false)
                 {
-                    m_positionSyncTasks[i].Bind(host.WrapSmart(), frameQuantinization);
+                    m_positionSyncTasks[i].Bind(new SoundHostReference(host), frameQuantinization);
                     return;
                 }
 
@@ -146,23 +146,23 @@ namespace Moon.Wwise
 
         public void RegisterListenerZoneSync(AudioListenerZone zone, int frameQuantization = 1)
         {
-            if (!m_zoneProcessor)
+            if (m_zoneProcessor == null)
             {
                 Debug.LogError("[Wwise] Tried registering a Listener Zone without any zone processor!");
                 return;
             }
-            m_zoneProcessor.RegisterListener(zone, frameQuantization);
+            m_zoneProcessor.RegisterListenerZoneTask(zone, frameQuantization);
         }
 
         public void RegisterEmitterZoneSync(AudioEmitterZone zone, int frameQuantization = 1)
         {
-            if (!m_zoneProcessor)
+            if (m_zoneProcessor == null)
             {
                 Debug.LogError("[Wwise] Tried registering a Emitter Zone without any zone processor!");
                 return;
             }
 
-            m_zoneProcessor.RegisterEmitter(zone, frameQuantization);
+            m_zoneProcessor.RegisterEmitterZoneTask(zone, frameQuantization);
         }
 
         public void RegisterListenerSync(ISoundHost soundListener)
@@ -225,7 +225,7 @@ namespace Moon.Wwise
 
             // Zones are processed first so that UpdatedSoundListenerZones is current before the
             // position tasks read it.
-            m_zoneProcessor.Update();
+            m_zoneProcessor.Update(m_positionSyncTasks, m_validPositionSyncsSize);
 
             UpdatePositionTasks();
             UpdateRtpcTasks();
@@ -314,15 +314,15 @@ namespace Moon.Wwise
                     if (!AkSoundEngine.IsInitialized())
                         return;
 
-                    bool isGameObjectDefined = task.Host.IsAssigned;
+                    bool isGameObjectDefined = task.Host.IsBound;
                     // The cache is updated only after the budget check, so a refused send is
                     // retried on a later frame.
                     task.CachedValue = rtpcValue;
 
                     if (!isGameObjectDefined || task.Host.Get().Value.IsNotDestroyed)
                     {
-                        var result = AkSoundEngine.SetRTPCValue(task.Target.name, task.CachedValue, isGameObjectDefined ? task.Host.Name() : 0);
-                        Services.WwiseSyncManager.Analytics.RegisterRTPC(task.Target.name);
+                        var result = AkSoundEngine.SetRTPCValue(task.Target.Name, task.CachedValue, isGameObjectDefined ? task.Host.Name() : 0);
+                        Services.WwiseSyncManager.Analytics.RegisterRTPC(task.Target.Name);
                     }    
                 }
             }
@@ -349,7 +349,7 @@ namespace Moon.Wwise
             m_positionSyncTasks[m_validPositionSyncsSize] = new PositionSyncTask(previousValue.Id)
             {
                 FrameQuantinization = 1,
-                Host = artificialSoundHost.WrapSmart(),
+                Host = new SoundHostReference(artificialSoundHost),
                 Effectors = previousValue.Effectors,
             };
 

@@ -35,6 +35,18 @@ public abstract class ZoneProcessor
     public abstract void ResetListener(ISoundHost listener, PositionSyncTask[] positionTasks);
 
     public abstract void DefragmentStructures();
+
+    /// <summary>
+    /// Instance ids of the listener zones that were updated in the last Update.
+    /// </summary>
+    public abstract IReadOnlyList<int> UpdatedSoundListenerZones { get; }
+
+    /// <summary>
+    /// Records which listener zones the host of a moved position task is an effector of.
+    /// </summary>
+    public abstract void RegisterEffector(int positionTaskId, SoundHostView host, string multiEffectorKeyword, bool force);
+
+    public abstract void Dispose();
 }
 
 /// <summary>
@@ -116,6 +128,16 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
     }
 
     public override void DefragmentStructures()
+    {
+    }
+
+    public override IReadOnlyList<int> UpdatedSoundListenerZones => null;
+
+    public override void RegisterEffector(int positionTaskId, SoundHostView host, string multiEffectorKeyword, bool force)
+    {
+    }
+
+    public override void Dispose()
     {
     }
 

@@ -14,6 +14,11 @@ namespace Ak.Wwise.Manifest
 
         public static string PathToSoundbanksInfo { get; set; }
 
+        public SoundbanksInfoMediaResolver(Func<ParsedSoundBanksInfo> preloadSoundBankInfo)
+        {
+            Initialize(preloadSoundBankInfo);
+        }
+
         /// <summary>
         /// If a preload delegate is supplied, it provides the parsed manifest.
         /// </summary>
@@ -29,6 +34,8 @@ namespace Ak.Wwise.Manifest
         public IReadOnlyDictionary<Guid, MediaItem> Database => null;
 
         public bool IsQuerying => false;
+
+        public MediaItem GetMediaInfo(Guid guid) => m_database != null && m_database.TryGetValue(guid, out var item) ? item : null;
 
         /// <summary>
         /// Returns null when there is no usable value, which leaves the duration or radius unset.

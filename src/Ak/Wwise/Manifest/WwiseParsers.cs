@@ -72,8 +72,8 @@ namespace Ak.Wwise.Manifest
             
             switch (value)
             {
-                case "estimated": return "Estimated";
-                case "static": return "Static";
+                case "estimated": return DurationType.Estimated;
+                case "static": return DurationType.Static;
                 default: throw new Exception("Unknown DurationType");
             }
         }
@@ -82,7 +82,7 @@ namespace Ak.Wwise.Manifest
         {
             // Values other than "Estimated" or "Static" write nothing, which can leave the JSON
             // writer without a value for the property.
-            var value = (string)untypedValue;
+            var value = untypedValue.ToString();
             switch (value)
             {
                 case "Estimated":
@@ -131,7 +131,7 @@ namespace Ak.Wwise.Manifest
         /// callers cannot tell "missing" from a real id of 0.
         /// </summary>
         public static uint GetShortId(this IWwiseMediaResolver resolver, Guid guid) => resolver.GetMediaInfo(guid)?.ShortId ?? 0;
-        public static float? GetMaxAttenuation(this IWwiseMediaResolver resolver, Guid guid) => resolver.GetMediaInfo(guid)?.MaxAttenuation;
+        public static float? GetMaxAttenuation(this IWwiseMediaResolver resolver, Guid guid) => resolver.GetMediaInfo(guid)?.MaxAttenuationRadius;
         public static float? GetMaxDuration(this IWwiseMediaResolver resolver, Guid guid) => resolver.GetMediaInfo(guid)?.MaxDuration;
         public static float? GetMinDuration(this IWwiseMediaResolver resolver, Guid guid) => resolver.GetMediaInfo(guid)?.MinDuration;
     }

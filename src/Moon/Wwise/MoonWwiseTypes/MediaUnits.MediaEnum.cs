@@ -105,6 +105,8 @@ namespace Moon.Wwise.MoonWwiseTypes
 
 		public Guid Guid => SerializedGuid;
 
+		public string Name => Ak.Wwise.Manifest.WwiseMediaLookup.GetName(Guid);
+
 		public SerializedGuid SerializedGuid
 		{
 			get => m_mediaItemGuid;

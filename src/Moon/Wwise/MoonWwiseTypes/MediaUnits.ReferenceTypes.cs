@@ -2,6 +2,7 @@ namespace Moon.Wwise.MoonWwiseTypes
 {
 	using System;
 	using System.Runtime.InteropServices;
+	using Implementations;
 
 #pragma warning disable IDE0060
 	[Serializable]
@@ -99,7 +100,7 @@ namespace Moon.Wwise.MoonWwiseTypes
 			// GetIdInternal validates, so an unresolved event reports an error here and a zero id
 			// is passed on.
 			var nodeId = AkSoundEngine.ResolveDialogueEvent(GetIdInternal(context), seqArgs, (uint)seqArgs.Length);
-			var id = AkSoundEngine.DynamicSequenceOpen(gameObject.soundHost.GetID());
+			var id = AkSoundEngine.DynamicSequenceOpen(gameObject.Id);
 
 			// A zero sequence id means the open failed, so nothing is enqueued or played.
 			if (id == 0)
@@ -114,8 +115,7 @@ namespace Moon.Wwise.MoonWwiseTypes
 				AkSoundEngine.DynamicSequencePlay(id, fadeTime, fadeType);
 			}
 
-			return new WwiseEventSystem.DialogueEventSoundHandle(gameObject.soundHost, id,
-				gameObject.host as IPausable, leaveSeqOpen);
+			return new WwiseEventSystem.DialogueEventSoundHandle(gameObject, id, leaveSeqOpen);
 		}
 	}
 
@@ -130,9 +130,9 @@ namespace Moon.Wwise.MoonWwiseTypes
 			// With no host the event is posted on the global listener's game object, with no
 			// flags, callback or cookie.
 			if (host == null)
-				eventReference.Post(WwiseMoon.globalListener.soundHost.GetID(), 0x0u, null, context);
+				eventReference.Post(Wwise.Current.DefaultDevSoundHost.Id, 0x0u, null, context);
 			else
-				eventReference.Post(host.soundHost.GetID(), 0x0u, null, context);
+				eventReference.Post(host.Id, 0x0u, null, context);
 		}
 	}
 
@@ -149,6 +149,10 @@ namespace Moon.Wwise.MoonWwiseTypes
 		/// resolution and return zero.
 		/// </summary>
 		public static readonly EventReference Empty = new EventReference();
+
+		public Ak.Wwise.Manifest.MediaItemFlags Flags => Ak.Wwise.Manifest.WwiseMediaLookup.Resolver.GetMediaInfo(Guid)?.Flags ?? Ak.Wwise.Manifest.MediaItemFlags.None;
+
+		public EventData? Data => Ak.Wwise.Manifest.WwiseMediaLookup.Resolver.GetMediaInfo(Guid) is { } item ? new EventData(item) : null;
 
 
 		public uint Post(ulong gameObject, object context) // just fire and forget
@@ -209,7 +213,7 @@ namespace Moon.Wwise.MoonWwiseTypes
 		{
 			// The global value is written on the global listener's game object rather than as an
 			// engine-wide value.
-			Verify(AkSoundEngine.SetRTPCValue(GetIdInternal(context), value, WwiseMoon.globalListener.soundHost.GetID()));
+			Verify(AkSoundEngine.SetRTPCValue(GetIdInternal(context), value, Wwise.Current.DefaultDevSoundHost.Id));
 		}
 	}
 #pragma warning restore IDE0060
