@@ -135,3 +135,12 @@ namespace UnityEngine.Networking
         public string text { get; internal set; }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>The editor's scene gizmos: the stand-in draws nothing.</summary>
+    public static class Gizmos
+    {
+        public static void DrawIcon(Vector3 center, string name) { }
+    }
+}

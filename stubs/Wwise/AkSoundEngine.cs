@@ -65,7 +65,7 @@ public static partial class AkSoundEngine
         s_initialized = false;
         s_objects.Clear(); s_positions.Clear(); s_defaultListeners.Clear(); s_outputChannels.Clear();
         s_playing.Clear(); s_sequences.Clear(); s_rtpcs.Clear(); s_states.Clear(); s_switches.Clear();
-        s_banks.Clear(); s_packages.Clear();
+        s_banks.Clear(); s_packages.Clear(); s_objectSettings.Clear();
         Write("Term");
     }
 
@@ -132,6 +132,7 @@ public static partial class AkSoundEngine
         if (!s_initialized) return AKRESULT.AK_NotInitialized;
         if (!s_objects.Remove(gameObject)) return AKRESULT.AK_IDNotFound;
         s_positions.Remove(gameObject);
+        s_objectSettings.Remove(gameObject);
         s_defaultListeners.Remove(gameObject);
         s_outputChannels.Remove(gameObject);
         Write($"UnregisterGameObj {gameObject}");
@@ -156,8 +157,8 @@ public static partial class AkSoundEngine
     {
         if (!s_initialized) return AKRESULT.AK_NotInitialized;
         if (!IsKnownObject(listener)) return AKRESULT.AK_IDNotFound;
-        s_defaultListeners.Add(listener);
-        Write($"AddDefaultListener {listener}");
+        if (s_defaultListeners.Add(listener))
+            Write($"AddDefaultListener {listener}");
         return AKRESULT.AK_Success;
     }
 

@@ -8,26 +8,28 @@ namespace Moon.Wwise
     {
         public AkInitializationSettings Preprocess(AkInitializationSettings original)
         {
-            return default;
+            return original;
         }
 
         public AkSpatialAudioInitSettings Preprocess(AkSpatialAudioInitSettings original)
         {
-            return default;
+            return original;
         }
 
         public AkCommunicationSettings Preprocess(AkCommunicationSettings original)
         {
-            return default;
+            return original;
         }
 
         public AkCallbackManager.InitializationSettings Preprocess(AkCallbackManager.InitializationSettings original)
         {
-            return default;
+            return original;
         }
 
         public void Configure(WwiseHub wwise)
         {
+            wwise.Syncs.UseZoneSyncProcessor(new ExampleZoneProcessor());
+            wwise.Syncs.UseListenerProcessor(new ListenerSyncProcessor());
         }
     }
 }

@@ -7,6 +7,6 @@ namespace Moon.Wwise
         /// <summary>
         /// Static list shared by all hosts that take part in room tracking.
         /// </summary>
-        public static List<SoundHost> RoomAwareSoundHosts;
+        public static List<SoundHost> RoomAwareSoundHosts = new List<SoundHost>();
     }
 }

@@ -16,13 +16,13 @@ namespace Moon.Wwise
         public bool IsListener { get; set; }
         public bool IsProbe { get; set; }
 
-        public virtual Vector3 Position { get; }
-        public virtual Vector3 Front { get; }
-        public virtual Vector3 Top { get; }
+        public virtual Vector3 Position => m_transform.position + Offset;
+        public virtual Vector3 Front => m_transform.forward;
+        public virtual Vector3 Top => m_transform.up;
         public virtual ulong CurrentRoom { get; set; }
-        public virtual float ScalingFactor { get; }
+        public virtual float ScalingFactor => m_currentScale;
 
-        public ulong GameObject { get; }
+        public ulong GameObject => m_id;
         public ulong Id { get; private set; }
 
         public SpeakerType SpeakerType { get; set; }
@@ -30,35 +30,115 @@ namespace Moon.Wwise
         public string MultiEffectorKeyword { get; set; }
         public EffectorZones EffectorZones { get; } = new EffectorZones();
 
-        public string GetName() => name;
+        public string GetName() => AlternateName != null ? AlternateName.name : name;
 
-        protected virtual void OnEnable() { }
+        protected virtual void OnEnable() { Activate(); }
 
-        protected void OnDisable() { }
+        protected void OnDisable() { Deactivate(); }
 
-        protected void Activate() { }
+        /// <summary>
+        /// Registers with the engine under a new Version, joins the syncs the host asks for, then posts
+        /// its start events or joins the dynamic multi-point of the first one.
+        /// </summary>
+        protected void Activate()
+        {
+            VerifyTransformMember();
+            Id = m_id = (ulong)m_gameObject.GetInstanceID();
+            m_isRegistered = AkSoundEngine.RegisterGameObj(Id, GetName()) == AKRESULT.AK_Success;
+            IsActive = m_isActive = true;
+            Version = ++m_version;
 
-        public void VerifyTransformMember() { }
+            var hub = Wwise.Current;
+            hub.Objects.AddHost(this);
+            if (SyncPosition)
+                hub.Syncs.RegisterPositionSync(this);
+            if (IsListener)
+                hub.Syncs.RegisterListenerSync(this);
+            IsRoomAware = m_isRoomAware = UseSpatialRoomReverb;
+            if (IsRoomAware)
+                RoomSyncManager.RoomAwareSoundHosts.Add(this);
 
-        protected void Deactivate() { }
+            if (StartEvents == null || StartEvents.Length == 0)
+                return;
+            if (AddToDynamicMultiPoint)
+                MultiPointSyncManager.AddContributor(this, StartEvents[0], this);
+            else
+                foreach (var startEvent in StartEvents)
+                    startEvent.Post(Id, this);
+        }
 
-        public virtual void OnDrawGizmos() { }
+        public void VerifyTransformMember()
+        {
+            if (m_transform == null)
+            {
+                m_transform = transform;
+                m_gameObject = gameObject;
+            }
+        }
 
-        public void OnUpdate(float delta) { }
+        /// <summary>
+        /// Stops the host's sounds with its stop fade, leaves every sync and unregisters it; the new
+        /// Version makes references to it stale.
+        /// </summary>
+        protected void Deactivate()
+        {
+            var hub = Wwise.Current;
+            if (AddToDynamicMultiPoint && StartEvents != null && StartEvents.Length > 0)
+                MultiPointSyncManager.RemoveContributor(this, StartEvents[0], this);
+            hub.Events.StopAllOnObject(this, StopFadeTime, StopFadeCurve);
+            hub.Objects.RemoveHost(this);
+            if (IsRoomAware)
+                RoomSyncManager.RoomAwareSoundHosts.Remove(this);
 
-        public void SetRTPC(RtpcReference rtpc, float value, object context) { }
+            if (m_isRegistered)
+                AkSoundEngine.UnregisterGameObj(Id);
+            m_isRegistered = false;
+            IsActive = m_isActive = false;
+            Version = ++m_version;
+        }
 
-        public static void SetGlobalRTPC(RtpcReference rtpc, float value, object context) { }
+        public virtual void OnDrawGizmos() { Gizmos.DrawIcon(Position, "SoundHost"); }
 
-        public void SetSwitch(Switch wSwitch) { }
+        /// <summary>
+        /// A room-aware host follows CurrentRoom into the engine.
+        /// </summary>
+        public void OnUpdate(float delta)
+        {
+            if (IsRoomAware && CurrentRoom != m_currentRoom)
+                UpdateSpatialRoomId(CurrentRoom);
+        }
 
-        public void UpdateSpatialRoomId(ulong roomId) { }
+        public void SetRTPC(RtpcReference rtpc, float value, object context) { rtpc.SetValue(Id, value, context); }
 
-        public void SetObstructionOcclusion(float obsVal, float occVal) { }
+        public static void SetGlobalRTPC(RtpcReference rtpc, float value, object context) { rtpc.SetGlobalValue(value, context); }
 
-        public void SetScalingFactor(float scale) { }
+        public void SetSwitch(Switch wSwitch) { AkSoundEngine.SetSwitch(wSwitch.GroupId, wSwitch.Id, Id); }
 
-        public void ResetScalingFactor() { }
+        public void UpdateSpatialRoomId(ulong roomId)
+        {
+            m_currentRoom = CurrentRoom = roomId;
+            AkSoundEngine.SetGameObjectInRoom(Id, roomId);
+        }
+
+        /// <summary>
+        /// Sends the values only when they differ from the last ones sent.
+        /// </summary>
+        public void SetObstructionOcclusion(float obsVal, float occVal)
+        {
+            if (obsVal == m_lastObsValue && occVal == m_lastOccValue)
+                return;
+            m_lastObsValue = obsVal;
+            m_lastOccValue = occVal;
+            AkSoundEngine.SetObjectObstructionAndOcclusion(Id, obsVal, occVal);
+        }
+
+        public void SetScalingFactor(float scale)
+        {
+            m_currentScale = scale;
+            AkSoundEngine.SetScalingFactor(Id, scale);
+        }
+
+        public void ResetScalingFactor() { SetScalingFactor(1f); }
 
         public UpdateType UpdateType { get; }
 
@@ -104,7 +184,7 @@ namespace Moon.Wwise
         private ulong m_id;
         private ulong m_currentRoom;
 
-        private float m_currentScale;
+        private float m_currentScale = 1f;
 
         /// <summary>
         /// Last obstruction and occlusion values passed to SetObstructionOcclusion.

@@ -14,20 +14,20 @@ namespace Moon.Wwise
         [HideInInspector]
         public Vector3 PositionOffset;
 
-        public void Reregister() { }
+        public void Reregister() { Deactivate(); Activate(); }
 
         /// <summary>
         /// Overridden here, so a listener can report a position different from the base host's.
         /// </summary>
-        public override Vector3 Position { get; }
+        public override Vector3 Position => base.Position + PositionOffset;
 
-        protected override void OnEnable() { }
+        protected override void OnEnable() { IsListener = SyncPosition = true; base.OnEnable(); }
 
         /// <summary>
         /// Static, so it affects every listener at once.
         /// </summary>
-        public static void ResetTracking() { }
+        public static void ResetTracking() { Wwise.Current.Syncs.ListenerSyncProcessor.ReregisterAudioListeners(); }
 
-        public override void OnDrawGizmos() { }
+        public override void OnDrawGizmos() { Gizmos.DrawIcon(Position, "SoundListener"); }
     }
 }

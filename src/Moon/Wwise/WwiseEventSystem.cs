@@ -602,8 +602,9 @@ namespace Moon.Wwise
         }
         public void Initialize(AkWwiseInitializationSettings config)
         {
-            // m_handles must already be allocated with its final size. Each slot gets a new
+            // m_handles is sized by WwiseMoonSettings.MaxControlledEvents. Each slot gets a new
             // handle.
+            m_handles = new SoundHandleProtected[WwiseMoonSettings.MaxControlledEvents];
             for (int i = 0; i < m_handles.Length; i++)
             {
                 m_handles[i] = new SoundHandleProtected();

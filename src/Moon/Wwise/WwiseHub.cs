@@ -30,20 +30,33 @@ namespace Moon.Wwise {
         bool initialized;
         string Label => $"Wwise (set:{GetType().Name})";
 
+        public WwiseHub(AkWwiseInitializationSettings akConfig, IWwiseBootstrapConfiguration bootstrapConfig, WwiseIntegration engine, bool isEditor = false) {
+            this.akConfig = akConfig;
+            this.bootstrapConfig = bootstrapConfig;
+            this.engine = engine;
+            this.isEditor = isEditor;
+            syncs = new WwiseSyncProcessor();
+            events = new WwiseEventSystem();
+            objects = new WwiseGameObjectSystem();
+            soundBanks = new WwiseSoundBankSystem();
+        }
+
         public void Initialize() {
             this.Log();
 
             FlagIsEngineLoaded();
+            bootstrapConfig.Configure(this);
 
             // Subsystems are set up before the engine loads its configuration file, so they exist
             // before the sound engine starts.
             Events.Initialize(akConfig);
             Objects.Initialize();
             SoundBanks.Initialize(akConfig);
+            Syncs.Initialize(akConfig);
             // The panning rule is set both before and after LoadConfigurationFileAndInit, so the
             // speaker rule applies to the init call and stays on the settings object afterwards.
             akConfig.DefaultPanningRule = AkPanningRule.AkPanningRule_Speakers;
-            AkInitializer.LoadConfigurationFileAndInit(akConfig);
+            AkInitializer.LoadConfigurationFileAndInit(akConfig, bootstrapConfig as IAkInitializationSettingsPreprocessor);
             akConfig.DefaultPanningRule = AkPanningRule.AkPanningRule_Speakers;
             Engine.Initialize();
             Engine.IsInitialized = true;
@@ -64,6 +77,7 @@ namespace Moon.Wwise {
         }
 
         void FlagIsEngineLoaded() {
+            isRuntime = !isEditor;
         }
 
         public AkWwiseInitializationSettings AkConfig => akConfig;
@@ -120,6 +134,13 @@ namespace Moon.Wwise {
             SetAsCurrent();
             this.LogCaller();
             IsInitialized = false;
+            Engine.IsInitialized = false;
+            Syncs.Dispose();
+            Objects.Dispose();
+            Events.Dispose();
+            SoundBanks.Dispose();
+            DebugDrawingSystem.Instance.Clear();
+            AkSoundEngine.Term();
             DefaultDevSoundHost = DefaultSoundListener = null;
         }
 
@@ -128,12 +149,18 @@ namespace Moon.Wwise {
             // hub that is not current never calls RenderAudio.
             IsInitialized = Wwise.Current == this;
             if (IsInitialized) {
+                Syncs.Update();
+                Objects.Update();
+                Events.Update();
+                SoundBanks.Update();
                 AkSoundEngine.RenderAudio();
             }
         }
 
         public void LateUpdate() {
             IsInitialized = Wwise.Current == this;
+            if (IsInitialized)
+                Objects.LateUpdate();
         }
     }
 }
