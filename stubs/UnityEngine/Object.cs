@@ -42,6 +42,19 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 
+        bool m_awake;
+
+        /// <summary>Awake the first time the component is active, then OnEnable when it is enabled.</summary>
+        internal void Wake()
+        {
+            if (!m_awake)
+            {
+                m_awake = true;
+                Send("Awake");
+            }
+            if (this is Behaviour b && b.enabled && this) Send("OnEnable");
+        }
+
         /// <summary>Calls a Unity message (Awake, OnEnable, Update, ...) the way the host does: by name, any access.</summary>
         internal void Send(string message)
         {
@@ -100,11 +113,7 @@ namespace UnityEngine
         {
             var component = new T { gameObject = this, name = name };
             m_components.Add(component);
-            if (activeInHierarchy)
-            {
-                component.Send("Awake");
-                if (component is Behaviour b && b.enabled && component) component.Send("OnEnable");
-            }
+            if (activeInHierarchy) component.Wake();
             return component;
         }
 
@@ -118,7 +127,8 @@ namespace UnityEngine
             m_activeSelf = value;
             if (was == activeInHierarchy) return;
             foreach (var b in behaviours)
-                if (b.enabled) b.Send(value ? "OnEnable" : "OnDisable");
+                if (value) b.Wake();
+                else if (b.enabled) b.Send("OnDisable");
         }
 
         internal void RemoveComponent(Component c)

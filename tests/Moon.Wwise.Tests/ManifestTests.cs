@@ -4,9 +4,10 @@ using Xunit;
 
 namespace Moon.Wwise.Tests
 {
+    [Collection("Wwise")]
     public class ManifestTests
     {
-        static readonly string ManifestPath = Path.Combine(System.AppContext.BaseDirectory, "Data", "SoundbanksInfo.json");
+        static readonly string ManifestPath = Path.Combine(UnityEngine.Application.streamingAssetsPath, "Audio", "GeneratedSoundBanks", "SoundbanksInfo.json");
 
         [Fact]
         public void SoundbanksInfoRoundTripsThroughTheRecords()
