@@ -26,6 +26,8 @@ namespace Moon.Wwise
         }
 
         public static void Log(string text, Object obj = null) {
+            if (DebugLog)
+                UnityEngine.Debug.Log(text, obj);
         }
 
         public static void LogWarning(string message, Object obj = null) {
