@@ -55,6 +55,11 @@ namespace Moon.Wwise
 
             private bool m_requiresManualSequenceClose;
 
+            /// <summary>
+            /// The post id is a dynamic sequence this handle controls (DialogueEventReference.Post).
+            /// </summary>
+            private bool m_isSequence;
+
             private static List<CallbackData> QueuedCallbacks = new List<CallbackData>();
 
             public long Version => m_version;
@@ -110,9 +115,10 @@ namespace Moon.Wwise
                 {
                     return;
                 }
-                // The sequence is closed before the Stop action is dispatched. The flag is not
-                // cleared here, so DispatchAction may close the sequence again on success.
-                if (m_requiresManualSequenceClose)
+                // A dialogue event's sequence is closed before the Stop action is dispatched (a
+                // controlled sequence only after its stop). The flag is not cleared here, so
+                // DispatchAction may close the sequence again on success.
+                if (m_requiresManualSequenceClose && !m_isSequence)
                 {
                     CloseDynamicSequence();
                 }
@@ -182,7 +188,7 @@ namespace Moon.Wwise
                     WwiseTracing.LogWarning(m_event.Name + " has an unknown id due to missing value, skipping action due to short circuit (shouldn't happen unless you messed with the events)");
                     return;
                 }
-                AKRESULT error = AkSoundEngine.ExecuteActionOnEvent(m_event.Name, action, m_host, transitTimeMs, curve, m_postId);
+                AKRESULT error = m_isSequence ? SequenceAction(action, transitTimeMs, curve) : AkSoundEngine.ExecuteActionOnEvent(m_event.Name, action, m_host, transitTimeMs, curve, m_postId);
                 WwiseManipulator.Instance.EvaluateResult(error);
                 TotalComposite.Increment(TotalComposite.WiseEventsTriggered);
                 // Only a successful Stop, Break or ReleaseEnvelope closes a manually held
@@ -197,6 +203,17 @@ namespace Moon.Wwise
                     });
                 }
             }
+
+            /// <summary>
+            /// A controlled sequence knows Stop, Pause and Resume only.
+            /// </summary>
+            private AKRESULT SequenceAction(AkActionOnEventType action, int transitTimeMs, AkCurveInterpolation curve) => action switch
+            {
+                AkActionOnEventType.AkActionOnEventType_Stop => AkSoundEngine.DynamicSequenceStop(m_postId, transitTimeMs, curve),
+                AkActionOnEventType.AkActionOnEventType_Pause => AkSoundEngine.DynamicSequencePause(m_postId, transitTimeMs, curve),
+                AkActionOnEventType.AkActionOnEventType_Resume => AkSoundEngine.DynamicSequenceResume(m_postId, transitTimeMs, curve),
+                _ => AKRESULT.AK_NotImplemented
+            };
 
             /// <summary>
             /// Engine callbacks are only queued here, and the work is done later in
@@ -216,6 +233,12 @@ namespace Moon.Wwise
 
             private void ProcessCallback(object cookie, AkCallbackType type, AkCallbackInfo info)
             {
+                // A callback of a post this handle no longer holds (released or rebound since) is
+                // dropped, so it cannot change the status of a free or rebound slot.
+                if ((info as AkEventCallbackInfo)?.playingID != m_postId)
+                {
+                    return;
+                }
                 // The custom callback runs before the status changes, so inside it Status still
                 // shows the state from before this callback.
                 m_customEventCallback?.Invoke(cookie, type, info);
@@ -277,14 +300,26 @@ namespace Moon.Wwise
 
             public long BindSequence(ISoundHost host, uint sequenceId, bool leaveSeqOpen)
             {
+                m_event = EventReference.Empty;
                 m_host = new SoundHostReference(host);
                 m_postId = sequenceId;
+                m_isSequence = true;
+                m_requiresManualSequenceClose = !leaveSeqOpen;
+                // A sequence that failed to open stays Idle, like a failed post.
+                m_state.ApplyStatus(sequenceId == 0 ? EventStatus.Idle : EventStatus.Playing);
                 return m_version = 0;
             }
 
             private void CloseDynamicSequence()
             {
-                WwiseManipulator.Instance.EjectCurrentSeqOperationAndClose(m_postId);
+                if (m_isSequence)
+                {
+                    WwiseManipulator.Instance.EvaluateResult(AkSoundEngine.DynamicSequenceClose(m_postId));
+                }
+                else
+                {
+                    WwiseManipulator.Instance.EjectCurrentSeqOperationAndClose(m_postId);
+                }
             }
 
             public void Reset()
@@ -614,19 +649,20 @@ namespace Moon.Wwise
         public uint FireAndForget(EventReference wiseEvent, ISoundHost host, object context)
         {
             // The handle is released right after Play, so the slot can be reused at once.
-            // Callbacks already queued for it still target the same pooled handle object, whatever
-            // it is bound to by then.
+            // Callbacks still queued for the post are dropped by the pooled handle.
             SoundHandle handle = AllocateHandle(wiseEvent, host);
             handle.Play(context);
+            uint postId = handle.PostId;
             handle.ReleaseHandle();
-            // Always returns 0, not the engine post id.
-            return 0u;
+            // Returns the engine post id, 0 when the post failed.
+            return RaiseFired(postId, host);
         }
 
         public DialogueEventSoundHandle Fire(DialogueEventReference wiseEvent, ISoundHost host, object context, uint[] seqArgs, int? fadeTime = null, AkCurveInterpolation? fadeType = null, bool? leaveSeqOpen = null)
         {
             DialogueEventSoundHandle dialogueEventSoundHandle = AllocateHandle(wiseEvent, host);
             dialogueEventSoundHandle.Play(context, seqArgs, fadeTime, fadeType, leaveSeqOpen);
+            RaiseFired(dialogueEventSoundHandle.PostId, host);
             return dialogueEventSoundHandle;
         }
 
@@ -643,29 +679,40 @@ namespace Moon.Wwise
                     WwiseTracing.LogWarning($"{wiseEventId} event was not found fired, caching.");
                 }
             }
-            return num;
+            return RaiseFired(num, host);
+        }
+
+        /// <summary>
+        /// Each posted event goes to the Fired feed with its event id and its host's position.
+        /// </summary>
+        private uint RaiseFired(uint postId, ISoundHost host)
+        {
+            if (postId != 0)
+            {
+                Fired.Raise(new FiredEvent(AkSoundEngine.GetEventIDFromPlayingID(postId), host.Position));
+            }
+            return postId;
         }
 
         public SoundHandle AllocateHandle(EventReference wiseEvent, ISoundHost host)
         {
-            SoundHandleProtected freeSoundHandle = GetFreeSoundHandle();
-            long handleVersion = freeSoundHandle.Bind(wiseEvent, host);
-            // This check runs after Bind has already set the slot to Idle.
-            if (host.Equals(default(ISoundHost)))
+            if (host == null)
             {
                 throw new InvalidOperationException("Host is invalid, cannot bind sound");
             }
+            SoundHandleProtected freeSoundHandle = GetFreeSoundHandle();
+            long handleVersion = freeSoundHandle.Bind(wiseEvent, host);
             return new SoundHandle(freeSoundHandle, handleVersion);
         }
 
         public DialogueEventSoundHandle AllocateHandle(DialogueEventReference wiseEvent, ISoundHost host)
         {
-            SoundHandleProtected freeSoundHandle = GetFreeSoundHandle();
-            long handleVersion = freeSoundHandle.Bind(wiseEvent, host);
-            if (host.Equals(default(ISoundHost)))
+            if (host == null)
             {
                 throw new InvalidOperationException("Host is invalid, cannot bind sound");
             }
+            SoundHandleProtected freeSoundHandle = GetFreeSoundHandle();
+            long handleVersion = freeSoundHandle.Bind(wiseEvent, host);
             return new DialogueEventSoundHandle(freeSoundHandle, handleVersion);
         }
 
