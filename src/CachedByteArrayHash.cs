@@ -8,12 +8,17 @@ public struct CachedByteArrayHash
 
     private uint m_hash;
 
-    public bool IsSet => false;
+    public bool IsSet => m_hash != 0u;
 
-    public bool HasTarget => false;
+    public bool HasTarget => m_lastTarget != null;
 
     public uint GetHash(byte[] byteArray)
     {
-        return 0u;
+        if (byteArray != m_lastTarget)
+        {
+            m_hash = MurmurHash2.Hash(byteArray);
+            m_lastTarget = byteArray;
+        }
+        return m_hash;
     }
 }

@@ -15,21 +15,21 @@ public class MurmurHash2
     /// </summary>
     public static uint Hash(BinaryReader reader, int size)
     {
-        return 0u;
+        return Moon.Wwise.MurmurHash2.Hash(reader, size);
     }
 
     public static uint Hash(byte[] data)
     {
-        return 0u;
+        return Moon.Wwise.MurmurHash2.Hash(data);
     }
 
     public static uint Hash(BinaryReader reader, int size, uint seed)
     {
-        return 0u;
+        return Moon.Wwise.MurmurHash2.Hash(reader, size, seed);
     }
 
     public static uint Hash(byte[] data, uint seed)
     {
-        return 0u;
+        return Moon.Wwise.MurmurHash2.Hash(data, seed);
     }
 }

@@ -4,7 +4,7 @@ public class WaapiJsonClassBase<T>
 {
     public override string ToString()
     {
-        return null;
+        return JsonUtility.ToJson(this);
     }
 
     /// <summary>
@@ -12,7 +12,7 @@ public class WaapiJsonClassBase<T>
     /// </summary>
     public static implicit operator string(WaapiJsonClassBase<T> obj)
     {
-        return null;
+        return obj.ToString();
     }
 
     /// <summary>
@@ -20,6 +20,6 @@ public class WaapiJsonClassBase<T>
     /// </summary>
     public static T Create(string FromJson)
     {
-        return default(T);
+        return JsonUtility.FromJson<T>(FromJson);
     }
 }

@@ -1,3 +1,6 @@
+using System.IO;
+using UnityEngine;
+
 public class WwiseOutputDeviceOverrideSettings
 {
     /// <summary>
@@ -15,17 +18,27 @@ public class WwiseOutputDeviceOverrideSettings
 
     public OutputSettings Output;
 
-    public static string FilePath => null;
+    public static string FilePath => Path.Combine(Application.persistentDataPath, "WwiseOutputDeviceOverrideSettings.json");
 
     /// <summary>
     /// Returns the output settings read from FilePath.
     /// </summary>
     public static OutputSettings LoadOutputSettings()
     {
-        return null;
+        return Load()?.Output;
     }
 
+    /// <summary>
+    /// Keeps the other settings in the file, creating it when missing.
+    /// </summary>
     public static void SetPanningRule(AkPanningRule rule)
     {
+        var settings = Load() ?? new WwiseOutputDeviceOverrideSettings();
+        settings.Output ??= new OutputSettings();
+        settings.Output.PanningRule = rule;
+        Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+        File.WriteAllText(FilePath, JsonUtility.ToJson(settings));
     }
+
+    private static WwiseOutputDeviceOverrideSettings Load() => File.Exists(FilePath) ? JsonUtility.FromJson<WwiseOutputDeviceOverrideSettings>(File.ReadAllText(FilePath)) : null;
 }

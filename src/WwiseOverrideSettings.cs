@@ -20,5 +20,5 @@ public class WwiseOverrideSettings
 
     public uint APUHeapNonCachedSize;
 
-    public static string path => null;
+    public static string path => System.IO.Path.Combine(Application.streamingAssetsPath, "WwiseOverrideSettings.json");
 }

@@ -16,22 +16,41 @@ namespace Moon.Wwise
         /// </summary>
         public static uint Hash(BinaryReader reader, int size)
         {
-            return default;
+            return Hash(reader.ReadBytes(size), 0u);
         }
 
         public static uint Hash(byte[] data)
         {
-            return default;
+            return Hash(data, 0u);
         }
 
         public static uint Hash(BinaryReader reader, int size, uint seed)
         {
-            return default;
+            return Hash(reader.ReadBytes(size), seed);
         }
 
         public static uint Hash(byte[] data, uint seed)
         {
-            return default;
+            var length = data.Length;
+            var h = seed ^ (uint)length;
+            var i = 0;
+            for (; length - i >= 4; i += 4)
+            {
+                var k = (uint)(data[i] | data[i + 1] << 8 | data[i + 2] << 16 | data[i + 3] << 24);
+                k *= m;
+                k ^= k >> r;
+                k *= m;
+                h = h * m ^ k;
+            }
+            switch (length - i)
+            {
+                case 3: h ^= (uint)data[i + 2] << 16; goto case 2;
+                case 2: h ^= (uint)data[i + 1] << 8; goto case 1;
+                case 1: h ^= data[i]; h *= m; break;
+            }
+            h ^= h >> 13;
+            h *= m;
+            return h ^ h >> 15;
         }
     }
 }

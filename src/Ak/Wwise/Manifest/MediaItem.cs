@@ -29,12 +29,26 @@ namespace Ak.Wwise.Manifest
 
         public MediaItemFlags Flags;
 
+        public MediaItem(WwiseObjectType type, Guid guid, Guid groupGuid, string name, uint shortId, string objectPath, float? maxDuration, float? minDuration, float? maxAttenuationRadius, MediaItemFlags flags)
+        {
+            Type = type;
+            Guid = guid;
+            GroupGuid = groupGuid;
+            Name = name;
+            ShortId = shortId;
+            ObjectPath = objectPath;
+            MaxDuration = maxDuration;
+            MinDuration = minDuration;
+            MaxAttenuationRadius = maxAttenuationRadius;
+            Flags = flags;
+        }
+
         /// <summary>
         /// Checks whether this item is of the given Wwise object type.
         /// </summary>
         public bool MatchesType(WwiseObjectType type)
         {
-            return false;
+            return Type == type;
         }
     }
 }
