@@ -10,7 +10,7 @@ namespace Moon.Wwise.Tests
     [Collection("Wwise")]
     public class DataTests
     {
-        static readonly string ManifestPath = Path.Combine(AppContext.BaseDirectory, "Data", "SoundbanksInfo.json");
+        static readonly string ManifestPath = Path.Combine(UnityEngine.Application.streamingAssetsPath, "Audio", "GeneratedSoundBanks", "SoundbanksInfo.json");
 
         static SoundbanksInfoMediaResolver ResolverFrom(string path)
         {
