@@ -8,8 +8,15 @@ using Xunit;
 namespace Moon.Wwise.Tests
 {
     [Collection("Wwise")]
-    public class EventTests
+    public class EventTests : IDisposable
     {
+        // TEMPORARY until issue 5 lands
+        public EventTests()
+        {
+            Ak.Wwise.Manifest.SoundbanksInfoMediaResolver.PathToSoundbanksInfo = Path.Combine(AppContext.BaseDirectory, "StreamingAssets/Audio/GeneratedSoundBanks/SoundbanksInfo.json");
+            Ak.Wwise.Manifest.WwiseMediaLookup.EditorResolver = new Ak.Wwise.Manifest.SoundbanksInfoMediaResolver(null);
+        }
+        public void Dispose() => Ak.Wwise.Manifest.WwiseMediaLookup.EditorResolver = null;
         const string Footstep = "C0000000-0000-4000-8000-000000000001", Greeting = "E0000000-0000-4000-8000-000000000001";
 
         /// <summary>A reference as Unity leaves it after loading: the guid set, then OnAfterDeserialize.</summary>
@@ -129,7 +136,7 @@ namespace Moon.Wwise.Tests
             Assert.Contains("stopped over 250 ms", scene.Engine.ToString());
 
             // A released handle's engine end must not take its slot again.
-            for (int i = 0; i <= WwiseMoonSettings.MaxControlledEvents; i++)
+            for (int i = 0; i <= 2 * WwiseMoonSettings.MaxControlledEvents; i++)
             {
                 events.FireAndForget(footstep, host, this);
                 scene.Frames(1);
