@@ -4,15 +4,13 @@ namespace Moon.Wwise.MoonWwiseTypes.Implementations
 	using Ak.Wwise.Manifest;
 
 	/// <summary>
-	/// Error reports of the media references, written to the Wwise error log. The context is the
-	/// log's context object, not part of the text: it is often the reference itself, whose text
-	/// would resolve its id again.
+	/// Error reports of the media references, written to the Wwise error log.
 	/// </summary>
 	public static class Error
 	{
 		public static void Id_NotFound_Name(MediaItemReference reference, Guid guid, object context)
 		{
-			Wwise.LogError($"[Wwise] {reference.GetType().Name}: no short id found for {guid}", context as UnityEngine.Object);
+			Wwise.LogError($"[Wwise] {reference.GetType().Name}: no short id found for {guid} (context: {context})");
 		}
 
 		public static void Verify_ResultOfCall_Got_AKRESULT(MediaItemReference reference, AKRESULT result)
@@ -23,7 +21,7 @@ namespace Moon.Wwise.MoonWwiseTypes.Implementations
 
 		public static void PostFailed_Context(MediaItemReference reference, object context)
 		{
-			Wwise.LogError($"[Wwise] {reference}: post failed", context as UnityEngine.Object);
+			Wwise.LogError($"[Wwise] {reference}: post failed (context: {context})");
 		}
 	}
 
