@@ -8,15 +8,8 @@ using Xunit;
 namespace Moon.Wwise.Tests
 {
     [Collection("Wwise")]
-    public class EventTests : IDisposable
+    public class EventTests
     {
-        // TEMPORARY until issue 5 lands
-        public EventTests()
-        {
-            Ak.Wwise.Manifest.SoundbanksInfoMediaResolver.PathToSoundbanksInfo = Path.Combine(AppContext.BaseDirectory, "StreamingAssets/Audio/GeneratedSoundBanks/SoundbanksInfo.json");
-            Ak.Wwise.Manifest.WwiseMediaLookup.EditorResolver = new Ak.Wwise.Manifest.SoundbanksInfoMediaResolver(null);
-        }
-        public void Dispose() => Ak.Wwise.Manifest.WwiseMediaLookup.EditorResolver = null;
         const string Footstep = "C0000000-0000-4000-8000-000000000001", Greeting = "E0000000-0000-4000-8000-000000000001";
 
         /// <summary>A reference as Unity leaves it after loading: the guid set, then OnAfterDeserialize.</summary>
