@@ -17,12 +17,20 @@ namespace Moon.Wwise
             get { return null; }
         }
 
+        /// <summary>
+        /// Each change of state takes a new Version, so references taken before it turn invalid.
+        /// </summary>
         protected void OnEnable()
         {
+            Version++;
+            IsActive = true;
+            Wwise.Current.Syncs.RegisterListenerZoneSync(this);
         }
 
         protected void OnDisable()
         {
+            Version++;
+            IsActive = false;
         }
 
         public abstract void OnListenerEnteredZone(ISoundHost listener);

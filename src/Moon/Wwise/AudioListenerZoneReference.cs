@@ -21,9 +21,12 @@ namespace Moon.Wwise
             _version = zone != null ? zone.Version : 0;
         }
 
+        /// <summary>
+        /// The zone is alive, active and still at the Version seen at construction.
+        /// </summary>
         public bool IsValid
         {
-            get { return default; }
+            get { return _zone != null && _zone.IsActive && _zone.Version == _version; }
         }
 
         public AudioListenerZone Zone
@@ -43,17 +46,17 @@ namespace Moon.Wwise
 
         public bool Equals(AudioListenerZoneReference other)
         {
-            return default;
+            return _zoneInstanceId == other._zoneInstanceId && _version == other._version;
         }
 
         public override bool Equals(object obj)
         {
-            return default;
+            return obj is AudioListenerZoneReference other && Equals(other);
         }
 
         public override int GetHashCode()
         {
-            return default;
+            return HashCode.Combine(_zoneInstanceId, _version);
         }
     }
 }

@@ -22,7 +22,11 @@ namespace Moon.Wwise
 
             public bool IsValid => Listener.IsBound && Listener.Get().Value.IsNotDestroyed;
 
-            public bool ShouldBeUpdatedThisFrame => true;
+            /// <summary>
+            /// The same quantization rule as the other sync tasks: every Nth frame, every frame for 1
+            /// or less.
+            /// </summary>
+            public bool ShouldBeUpdatedThisFrame => FrameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % FrameQuantinization == 0;
 
             public void Reset()
             {
@@ -105,6 +109,11 @@ namespace Moon.Wwise
                     task.Reset();
                     continue;
                 }
+
+                // An initialized listener is already in the engine; ReregisterAudioListeners
+                // clears IsInitialized to send it again.
+                if (task.IsInitialized)
+                    continue;
 
                 var soundHost = task.Listener.Get();
                 if (soundHost.Value.IsSpeakerListener)

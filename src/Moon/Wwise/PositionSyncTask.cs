@@ -26,14 +26,19 @@ namespace Moon.Wwise
         public bool ShouldBeUpdatedThisFrame => true;
 
         /// <summary>
-        /// Nothing is cleared, so a slot that is rebound keeps its old cache and Effectors set.
+        /// Clears the host, the cache and the Effectors set, so a slot that is rebound starts afresh.
         /// </summary>
         public void Reset()
         {
+            Host = default;
+            CachedPositioning = default;
+            Effectors.Clear();
+            HasChangedThisFrame = false;
         }
 
         public void Bind(SoundHostReference host, int frameQuantinization)
         {
+            Reset();
             Host = host;
             FrameQuantinization = frameQuantinization;
         }

@@ -24,6 +24,10 @@ namespace Moon.Wwise
         public bool IsSpeakerListener => Host.SpeakerType != SpeakerType.None;
         public SpeakerType SpeakerType => Host.SpeakerType;
         public bool IsDiegetic => Host.IsDiegetic;
+        /// <summary>
+        /// Only a scene SoundHost can be a listener; listener zones track these hosts.
+        /// </summary>
+        public bool IsListener => m_reference.RealHost is { IsListener: true };
         public AudioObject AudioObject => new AudioObject(Host.Id);
         public (Vector3 position, Vector3 front, Vector3 top) Position => (Host.Position, Host.Front, Host.Top);
         public string MultiEffectorKeyword => Host.MultiEffectorKeyword;

@@ -31,12 +31,21 @@ namespace Moon.Wwise
 
             public bool ShouldBeUpdatedThisFrame => true;
 
+            /// <summary>
+            /// Unbinds the task; the cached value goes back to the sentinel, so the first value of
+            /// the next binding counts as a change.
+            /// </summary>
             public void Reset()
             {
+                Getter = null;
+                Host = default;
+                Target = null;
+                CachedValue = float.MinValue;
             }
 
             public void Bind(Moon.Wwise.MoonWwiseTypes.RtpcReference target, Func<float> getter, [Optional] SoundHostReference host, int frameQuantinization = 1)
             {
+                Reset();
                 this.Host = host;
                 this.Target = target;
                 this.Getter = getter;
@@ -132,12 +141,14 @@ namespace Moon.Wwise
 
         public void RegisterPositionSync(ISoundHost host, int frameQuantinization = 1)
         {
-            // Registering does not move m_validPositionSyncsSize, so a new task is updated only
-            // after DefragmentPositionTasks or CommitPosition includes its slot.
+            // The active range grows as in RegisterRTPCSync, so the new task is updated from the
+            // next frame on.
             for (int i = 0; i < m_positionSyncTasks.Length; i++)
                 if (m_positionSyncTasks[i].IsValid == false)
                 {
                     m_positionSyncTasks[i].Bind(new SoundHostReference(host), frameQuantinization);
+                    if (i >= m_validPositionSyncsSize)
+                        m_validPositionSyncsSize = i + 1;
                     return;
                 }
 
@@ -175,6 +186,7 @@ namespace Moon.Wwise
 
         public void ResetListenerTracking(ISoundHost listener)
         {
+            m_zoneProcessor.ResetListener(listener, m_positionSyncTasks);
         }
 
         public void DefragmentPositionTasks()
@@ -249,11 +261,14 @@ namespace Moon.Wwise
                 var soundObject = task.Host.Get().Value;
                 var currentPosition = soundObject.Position;
 
-                if (currentPosition.front != task.CachedPositioning.Front ||
+                // The cache counts as initialized only once its position was sent, so a move that the
+                // quantization or the budget holds back is still sent on a later frame.
+                if (!task.CachedPositioning.IsInitialized ||
+                    currentPosition.front != task.CachedPositioning.Front ||
                     currentPosition.position != task.CachedPositioning.Position ||
                     currentPosition.top != task.CachedPositioning.Top)
                 {
-                    task.CachedPositioning = new PositionSyncTask.PositioningCache(true, currentPosition.position, currentPosition.front, currentPosition.top);
+                    task.CachedPositioning = new PositionSyncTask.PositioningCache(false, currentPosition.position, currentPosition.front, currentPosition.top);
                     task.HasChangedThisFrame = true;
                     // A moved emitter is registered as an effector again under its task Id.
                     m_zoneProcessor.RegisterEffector(task.Id, soundObject, soundObject.MultiEffectorKeyword, false);
@@ -276,8 +291,7 @@ namespace Moon.Wwise
                 if ((task.FrameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % task.FrameQuantinization == 0)
                     && task.HasChangedThisFrame == true)
                 {
-                    // When the budget refuses, the send is skipped but the cache has already been
-                    // updated, so an unchanged position is not retried on later frames.
+                    // When the budget refuses, the send is skipped and retried on a later frame.
                     if (!Services.PerformanceManager.CanSendPosition())
                         continue;
 
@@ -286,6 +300,7 @@ namespace Moon.Wwise
                         return;
 
                     soundObject.AudioObject.SetPosition(currentPosition.position, currentPosition.front, currentPosition.top);
+                    task.CachedPositioning = task.CachedPositioning.AsInitialized;
                 }
             }
         }

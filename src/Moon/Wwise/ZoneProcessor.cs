@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Moon.Wwise;
 
@@ -9,8 +10,8 @@ namespace Moon.Wwise;
 public abstract class ZoneProcessor
 {
     /// <summary>
-    /// Reads as zero unless a subclass overrides it; the generic base below returns zero for all
-    /// four counts.
+    /// Reads as zero unless a subclass overrides it; the generic base below returns its pools'
+    /// counts.
     /// </summary>
     public virtual int ActiveListenerZones { get; }
 
@@ -57,13 +58,13 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
     where TListenerTaskData : struct
     where TEmitterTaskData : struct
 {
-    public override int ActiveListenerZones => 0;
+    public override int ActiveListenerZones => m_validListenerZoneTasksSize;
 
-    public override int MaxListenerZones => 0;
+    public override int MaxListenerZones => m_listenerZoneTasks.Length;
 
-    public override int ActiveEmitterZones => 0;
+    public override int ActiveEmitterZones => m_validEmitterZoneTasksSize;
 
-    public override int MaxEmitterZones => 0;
+    public override int MaxEmitterZones => m_emitterZoneTasks.Length;
 
     /// <summary>
     /// Returns the emitter task data to store for this zone; the base returns default, so a
@@ -99,55 +100,182 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
 
     public abstract void ResetListenerTracking(ISoundHost listener, ZoneProcessor<TListenerTaskData, TEmitterTaskData>.ListenerZoneTask[] listenerTasks, PositionSyncTask[] positionTasks);
 
+    /// <summary>
+    /// Tasks whose zone went away are torn down first; the listener zones due this frame are
+    /// recorded in UpdatedSoundListenerZones before the subclass processes the tasks.
+    /// </summary>
     public override void Update(PositionSyncTask[] positionTasks, int validPositionTasksSize)
     {
+        m_positionTasks = positionTasks;
+        m_validPositionTasksSize = validPositionTasksSize;
+        ClearInvalidTasks();
+
+        m_updatedSoundListenerZones.Clear();
+        for (int i = 0; i < m_validListenerZoneTasksSize; i++)
+            if (m_listenerZoneTasks[i].IsValid && m_listenerZoneTasks[i].ShouldBeUpdatedThisFrame)
+                m_updatedSoundListenerZones.Add(m_listenerZoneTasks[i].Zone.ZoneInstanceId);
+
+        ProcessZoneTasks(m_listenerZoneTasks, m_emitterZoneTasks, positionTasks, validPositionTasksSize);
+        ResetFirstUpdateTask();
     }
 
     private void ResetFirstUpdateTask()
     {
+        for (int i = 0; i < m_validListenerZoneTasksSize; i++)
+            m_listenerZoneTasks[i].ForceFirstFrame = false;
+        for (int i = 0; i < m_validEmitterZoneTasksSize; i++)
+            m_emitterZoneTasks[i].ForceFirstFrame = false;
     }
 
     private void ClearInvalidTasks()
     {
+        for (int i = 0; i < m_validListenerZoneTasksSize; i++)
+            if (m_listenerZoneTasks[i].IsBound && !m_listenerZoneTasks[i].IsValid)
+                m_listenerTasksToReset.Add(m_listenerZoneTasks[i]);
+        for (int i = 0; i < m_validEmitterZoneTasksSize; i++)
+            if (m_emitterZoneTasks[i].IsBound && !m_emitterZoneTasks[i].IsValid)
+                m_emitterTasksToReset.Add(m_emitterZoneTasks[i]);
+        ResetQueuedTasks();
+    }
+
+    private void ResetQueuedTasks()
+    {
+        foreach (var task in m_listenerTasksToReset)
+        {
+            TearDownListenerZoneTask(task.Data, task.Zone, m_positionTasks, m_validPositionTasksSize);
+            task.Reset();
+        }
+        foreach (var task in m_emitterTasksToReset)
+        {
+            TearDownEmitterZoneTask(task.Data, task.Zone, m_positionTasks, m_validPositionTasksSize);
+            task.Reset();
+        }
+        m_listenerTasksToReset.Clear();
+        m_emitterTasksToReset.Clear();
     }
     
     public override void ResetListener(ISoundHost listener, PositionSyncTask[] positionTasks)
     {
+        ResetListenerTracking(listener, m_listenerZoneTasks, positionTasks);
     }
 
     public override void Initialize(AkWwiseInitializationSettings config)
     {
+        m_listenerZoneTasks = new ListenerZoneTask[WwiseMoonSettings.MaxListenerZoneTasks];
+        for (int i = 0; i < m_listenerZoneTasks.Length; i++)
+            m_listenerZoneTasks[i] = new ListenerZoneTask(i + 1);
+
+        m_emitterZoneTasks = new EmitterZoneTask[WwiseMoonSettings.MaxEmitterZoneTasks];
+        for (int i = 0; i < m_emitterZoneTasks.Length; i++)
+            m_emitterZoneTasks[i] = new EmitterZoneTask(i + 1);
+
+        m_listenerTasksToReset = new List<ListenerZoneTask>();
+        m_emitterTasksToReset = new List<EmitterZoneTask>();
     }
 
+    /// <summary>
+    /// Takes the first unbound slot: a task whose zone went away stays bound until it is torn down.
+    /// </summary>
     public override void RegisterListenerZoneTask(AudioListenerZone zone, int frameQuantization)
     {
+        for (int i = 0; i < m_listenerZoneTasks.Length; i++)
+            if (!m_listenerZoneTasks[i].IsBound)
+            {
+                m_listenerZoneTasks[i].Bind(new AudioListenerZoneReference(zone), frameQuantization, InitializeListenerZoneTask(default, zone));
+                if (i >= m_validListenerZoneTasksSize)
+                    m_validListenerZoneTasksSize = i + 1;
+                return;
+            }
+
+        Debug.LogError("[Wwise] Listener Zone Tasks buffer is full; unable to allocate!");
     }
 
     public override void RegisterEmitterZoneTask(AudioEmitterZone zone, int frameQuantization)
     {
+        for (int i = 0; i < m_emitterZoneTasks.Length; i++)
+            if (!m_emitterZoneTasks[i].IsBound)
+            {
+                m_emitterZoneTasks[i].Bind(new AudioEmitterZoneReference(zone), frameQuantization, InitializeEmitterZoneTask(default, zone));
+                if (i >= m_validEmitterZoneTasksSize)
+                    m_validEmitterZoneTasksSize = i + 1;
+                return;
+            }
+
+        Debug.LogError("[Wwise] Emitter Zone Tasks buffer is full; unable to allocate!");
     }
 
     public override void DefragmentStructures()
     {
+        DefragmentListenerZones();
+        DefragmentEmitterZones();
     }
 
-    public override IReadOnlyList<int> UpdatedSoundListenerZones => null;
+    public override IReadOnlyList<int> UpdatedSoundListenerZones => m_updatedSoundListenerZones;
 
+    /// <summary>
+    /// The host is an effector of every live listener zone that holds its position; the previous
+    /// record of the task and of the host is replaced.
+    /// </summary>
     public override void RegisterEffector(int positionTaskId, SoundHostView host, string multiEffectorKeyword, bool force)
     {
+        var task = System.Array.Find(m_positionTasks, t => t.Id == positionTaskId);
+        var zones = host.EffectorZones.Zones;
+        task.Effectors.Clear();
+        zones.Clear();
+        for (int i = 0; i < m_validListenerZoneTasksSize; i++)
+        {
+            var zone = m_listenerZoneTasks[i].Zone;
+            if (m_listenerZoneTasks[i].IsValid && zone.Zone.Bounds().Contains(host.Position.position))
+            {
+                task.Effectors.Add(zone.ZoneInstanceId);
+                zones.Add(zone.ZoneInstanceId);
+            }
+        }
     }
 
+    /// <summary>
+    /// Every bound task is torn down, as if its zone had gone away.
+    /// </summary>
     public override void Dispose()
     {
+        m_listenerTasksToReset.AddRange(System.Array.FindAll(m_listenerZoneTasks, t => t.IsBound));
+        m_emitterTasksToReset.AddRange(System.Array.FindAll(m_emitterZoneTasks, t => t.IsBound));
+        ResetQueuedTasks();
+        m_validListenerZoneTasksSize = m_validEmitterZoneTasksSize = 0;
     }
 
+    /// <summary>
+    /// Bound tasks are moved to the front in order, as DefragmentPositionTasks does.
+    /// </summary>
     private void DefragmentEmitterZones()
     {
+        m_validEmitterZoneTasksSize = 0;
+        for (int i = 0; i < m_emitterZoneTasks.Length; i++)
+            if (m_emitterZoneTasks[i].IsBound)
+            {
+                var task = m_emitterZoneTasks[i];
+                m_emitterZoneTasks[i] = m_emitterZoneTasks[m_validEmitterZoneTasksSize];
+                m_emitterZoneTasks[m_validEmitterZoneTasksSize++] = task;
+            }
     }
 
     private void DefragmentListenerZones()
     {
+        m_validListenerZoneTasksSize = 0;
+        for (int i = 0; i < m_listenerZoneTasks.Length; i++)
+            if (m_listenerZoneTasks[i].IsBound)
+            {
+                var task = m_listenerZoneTasks[i];
+                m_listenerZoneTasks[i] = m_listenerZoneTasks[m_validListenerZoneTasksSize];
+                m_listenerZoneTasks[m_validListenerZoneTasksSize++] = task;
+            }
     }
+
+    private PositionSyncTask[] m_positionTasks;
+
+    private int m_validPositionTasksSize;
+
+    private readonly List<int> m_updatedSoundListenerZones = new List<int>();
 
     private ZoneProcessor<TListenerTaskData, TEmitterTaskData>.ListenerZoneTask[] m_listenerZoneTasks;
 
@@ -183,10 +311,11 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                return 0;
+                return m_frameQuantinization;
             }
             private set
             {
+                m_frameQuantinization = value;
             }
         }
 
@@ -194,10 +323,11 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                return default(AudioListenerZoneReference);
+                return m_zone;
             }
             private set
             {
+                m_zone = value;
             }
         }
 
@@ -209,45 +339,64 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                return false;
+                return m_forceFirstFrame;
             }
             set
             {
+                m_forceFirstFrame = value;
             }
         }
 
-        public bool IsValid => false;
+        public bool IsValid => m_isBound && m_zone.IsValid;
 
         public bool IsBound
         {
             get
             {
-                return false;
+                return m_isBound;
             }
             private set
             {
+                m_isBound = value;
             }
         }
 
         /// <summary>
-        /// Decides whether this task is processed on the current frame; the base always returns
-        /// false.
+        /// Decides whether this task is processed on the current frame: the frame quantization rule
+        /// of the sync tasks, or a forced first frame.
         /// </summary>
         public bool ShouldBeUpdatedThisFrame
         {
             get
             {
-                bool result = false;
+                bool result = m_forceFirstFrame || m_frameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % m_frameQuantinization == 0;
                 return result;
             }
         }
 
-        public void Reset()
+        public ListenerZoneTask(int id)
         {
+            Id = id;
         }
 
+        public void Reset()
+        {
+            Data = default;
+            Zone = default;
+            IsBound = false;
+            ForceFirstFrame = false;
+        }
+
+        /// <summary>
+        /// A new binding runs on the next update whatever its frame quantization.
+        /// </summary>
         public void Bind(AudioListenerZoneReference zone, int frameQuantinization, TListenerTaskData data)
         {
+            Zone = zone;
+            FrameQuantinization = frameQuantinization;
+            Data = data;
+            IsBound = true;
+            ForceFirstFrame = true;
         }
 
         public readonly int Id;
@@ -274,10 +423,11 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                return 0;
+                return m_frameQuantinization;
             }
             private set
             {
+                m_frameQuantinization = value;
             }
         }
 
@@ -285,10 +435,11 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                return default(AudioEmitterZoneReference);
+                return m_zone;
             }
             private set
             {
+                m_zone = value;
             }
         }
 
@@ -296,10 +447,11 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                return false;
+                return m_isBound;
             }
             private set
             {
+                m_isBound = value;
             }
         }
 
@@ -307,34 +459,52 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                return false;
+                return m_forceFirstFrame;
             }
             set
             {
+                m_forceFirstFrame = value;
             }
         }
 
-        public bool IsValid => false;
+        public bool IsValid => m_isBound && m_zone.IsValid;
 
         /// <summary>
-        /// Decides whether this emitter task is processed on the current frame; the base always
-        /// returns false.
+        /// Decides whether this emitter task is processed on the current frame, as for listener
+        /// zone tasks.
         /// </summary>
         public bool ShouldBeUpdatedThisFrame
         {
             get
             {
-                bool result = false;
+                bool result = m_forceFirstFrame || m_frameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % m_frameQuantinization == 0;
                 return result;
             }
         }
 
-        public void Reset()
+        public EmitterZoneTask(int id)
         {
+            Id = id;
         }
 
+        public void Reset()
+        {
+            Data = default;
+            Zone = default;
+            IsBound = false;
+            ForceFirstFrame = false;
+        }
+
+        /// <summary>
+        /// A new binding runs on the next update whatever its frame quantization.
+        /// </summary>
         public void Bind(AudioEmitterZoneReference zone, int frameQuantinization, TEmitterTaskData data)
         {
+            Zone = zone;
+            FrameQuantinization = frameQuantinization;
+            Data = data;
+            IsBound = true;
+            ForceFirstFrame = true;
         }
 
         public readonly int Id;
