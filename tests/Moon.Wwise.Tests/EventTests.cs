@@ -143,11 +143,10 @@ namespace Moon.Wwise.Tests
             var host = scene.Add<SoundHost>("Speaker");
             var greeting = Ref<DialogueEventReference>(Greeting);
 
-            var handle = scene.Hub.Events.Fire(greeting, host, this, (3u, 4u, 5u, 6u), leaveSeqOpen: false);
+            // The released handle closes the sequence it was told not to leave open.
+            scene.Hub.Events.Fire(greeting, host, this, (3u, 4u, 5u, 6u), leaveSeqOpen: false);
             Assert.Contains($"[{Node("Dialogue_Greeting", 3, 4, 5, 6)}]", scene.Engine.ToString());
-            handle.Stop(this);
             Assert.Empty(AkSoundEngine.OpenSequences);
-            handle.ReleaseHandle();
 
             var fired = new List<WwiseEventSystem.FiredEvent>();
             scene.Hub.Events.Fired.Connect(fired.Add);

@@ -44,34 +44,34 @@ namespace Moon.Wwise
 
         /// <summary>
         /// Fire plays the dialogue event on an existing host, with the same sequence-argument
-        /// shapes as Play, and returns the pooled handle for the caller to release.
+        /// shapes as Play; the pooled handle is released at once, as FireAndForget does.
         /// </summary>
-        public static WwiseEventSystem.DialogueEventSoundHandle Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
+        public static void Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
             ISoundHost host, object context,
             uint seqArgs, int? fadeTime = null, AkCurveInterpolation? fadeType = null, bool? leaveSeqOpen = null)
         {
-            return target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs, s_tempSeqArgs[0]), fadeTime, fadeType, leaveSeqOpen);
+            target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs, s_tempSeqArgs[0]), fadeTime, fadeType, leaveSeqOpen).ReleaseHandle();
         }
 
-        public static WwiseEventSystem.DialogueEventSoundHandle Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
+        public static void Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
             ISoundHost host, object context,
             (uint, uint) seqArgs, int? fadeTime = null, AkCurveInterpolation? fadeType = null, bool? leaveSeqOpen = null)
         {
-            return target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs.Item1, seqArgs.Item2, s_tempSeqArgs[1]), fadeTime, fadeType, leaveSeqOpen);
+            target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs.Item1, seqArgs.Item2, s_tempSeqArgs[1]), fadeTime, fadeType, leaveSeqOpen).ReleaseHandle();
         }
 
-        public static WwiseEventSystem.DialogueEventSoundHandle Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
+        public static void Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
             ISoundHost host, object context,
             (uint, uint, uint) seqArgs, int? fadeTime = null, AkCurveInterpolation? fadeType = null, bool? leaveSeqOpen = null)
         {
-            return target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs.Item1, seqArgs.Item2, seqArgs.Item3, s_tempSeqArgs[2]), fadeTime, fadeType, leaveSeqOpen);
+            target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs.Item1, seqArgs.Item2, seqArgs.Item3, s_tempSeqArgs[2]), fadeTime, fadeType, leaveSeqOpen).ReleaseHandle();
         }
 
-        public static WwiseEventSystem.DialogueEventSoundHandle Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
+        public static void Fire(this WwiseEventSystem target, MoonWwiseTypes.DialogueEventReference wiseEvent,
             ISoundHost host, object context,
             (uint, uint, uint, uint) seqArgs, int? fadeTime = null, AkCurveInterpolation? fadeType = null, bool? leaveSeqOpen = null)
         {
-            return target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs.Item1, seqArgs.Item2, seqArgs.Item3, seqArgs.Item4, s_tempSeqArgs[3]), fadeTime, fadeType, leaveSeqOpen);
+            target.Fire(wiseEvent, host, context, Util.MakeSequence(seqArgs.Item1, seqArgs.Item2, seqArgs.Item3, seqArgs.Item4, s_tempSeqArgs[3]), fadeTime, fadeType, leaveSeqOpen).ReleaseHandle();
         }
 
         /// <summary>
