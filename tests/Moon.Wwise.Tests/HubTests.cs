@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Moon.Wwise.MoonWwiseTypes;
 using UnityEngine;
 using Xunit;
 
@@ -74,6 +75,31 @@ namespace Moon.Wwise.Tests
             {
                 Application.streamingAssetsPath = assets;
                 Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void FiredEventsAreDrawnOnlyWhileDebugDrawIsOn()
+        {
+            using var scene = new TestScene();
+            scene.Frames(1);
+            var footstep = new EventReference { SerializedGuid = new System.Guid("C0000000-0000-4000-8000-000000000001") };
+            footstep.OnAfterDeserialize();
+            var host = scene.Hub.DefaultDevSoundHost;
+            var markers = KineticDrawingSystem.Instance.Markers;
+            var before = markers.Count;
+            scene.Hub.Events.FireAndForget(footstep, host, this);
+            Assert.Equal(before, markers.Count);
+            Wwise.DebugDraw = true;
+            try
+            {
+                Assert.NotEqual(0u, scene.Hub.Events.FireAndForget(footstep, host, this));
+                Assert.Equal(before + 1, markers.Count);
+                Assert.Equal(host.Position, markers[^1].position);
+            }
+            finally
+            {
+                Wwise.DebugDraw = false;
             }
         }
     }
