@@ -97,7 +97,10 @@ namespace Moon.Wwise
             Version = ++m_version;
         }
 
-        public virtual void OnDrawGizmos() { Gizmos.DrawIcon(Position, "SoundHost"); }
+        /// <summary>
+        /// The editor draws gizmos before OnEnable has run, so the transform is looked up here too.
+        /// </summary>
+        public virtual void OnDrawGizmos() { VerifyTransformMember(); Gizmos.DrawIcon(Position, "SoundHost"); }
 
         /// <summary>
         /// A room-aware host follows CurrentRoom into the engine.

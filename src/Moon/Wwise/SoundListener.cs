@@ -28,6 +28,6 @@ namespace Moon.Wwise
         /// </summary>
         public static void ResetTracking() { Wwise.Current.Syncs.ListenerSyncProcessor.ReregisterAudioListeners(); }
 
-        public override void OnDrawGizmos() { Gizmos.DrawIcon(Position, "SoundListener"); }
+        public override void OnDrawGizmos() { VerifyTransformMember(); Gizmos.DrawIcon(Position, "SoundListener"); }
     }
 }
