@@ -9,13 +9,8 @@ using Xunit;
 namespace Moon.Wwise.Tests
 {
     [Collection("Wwise")]
-    public class HostTests : IDisposable
+    public class HostTests
     {
-        // TEMPORARY until issue 5 sets the manifest path: resolve through the shipped manifest.
-        public HostTests() => Ak.Wwise.Manifest.WwiseMediaLookup.EditorResolver = new Ak.Wwise.Manifest.SoundbanksInfoMediaResolver(() =>
-            Ak.Wwise.Manifest.ParsedSoundBanksInfo.FromJson(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Audio", "GeneratedSoundBanks", "SoundbanksInfo.json"))));
-        public void Dispose() => Ak.Wwise.Manifest.WwiseMediaLookup.EditorResolver = null;
-
         const uint FootstepId = 1602358412, SpeedId = 1062779386, SurfaceId = 1834394558, StoneId = 1216965916;
 
         /// <summary>A reference as Unity deserializes it from the scene.</summary>
