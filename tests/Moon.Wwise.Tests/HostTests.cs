@@ -96,16 +96,17 @@ namespace Moon.Wwise.Tests
         }
 
         [Fact]
-        public void ReregisteredListenerIsADefaultListenerAgainUnderANewVersion()
+        public void ReregisteredListenerIsADefaultListenerAgainUnderANewVersionAtItsOffsetPosition()
         {
             using var scene = new TestScene();
-            var listener = scene.Add<SoundListener>("Ears", new Vector3(0, 2, 0), l => l.PositionOffset = new Vector3(0, 1, 0));
+            var listener = scene.Add<SoundListener>("Ears", new Vector3(0, 2, 0), l => { l.Offset = new Vector3(1, 0, 0); l.PositionOffset = new Vector3(0, 1, 0); });
             var reference = new SoundHostReference(listener);
 
             listener.Reregister();
             scene.Frames(1);
             Assert.False(reference.IsValid);
             Assert.Contains(listener.Id, AkSoundEngine.DefaultListeners);
+            Assert.Equal(new Vector3(1, 3, 0), AkSoundEngine.GetObjectPosition(listener.Id));
         }
 
         [Fact]
