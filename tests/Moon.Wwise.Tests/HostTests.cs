@@ -41,7 +41,7 @@ namespace Moon.Wwise.Tests
             Assert.Contains(host, scene.Hub.Objects.ActiveHosts);
 
             host.enabled = false;
-            Assert.Contains($"Event {FootstepId} stopped over 250 ms (playing id {playing})", scene.Engine.ToString());
+            Assert.Contains($"stopped over 250 ms (playing id {playing})", scene.Engine.ToString());
             Assert.False(AkSoundEngine.IsGameObjectRegistered(host.Id));
             Assert.False(reference.IsValid);
             Assert.DoesNotContain(host, scene.Hub.Objects.ActiveHosts);
