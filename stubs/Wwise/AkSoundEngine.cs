@@ -91,7 +91,7 @@ public static partial class AkSoundEngine
         Write($"Event {Describe(playing.EventId)} {how} (playing id {playingId})");
         if (playing.Callback != null && (playing.Flags & (uint)AkCallbackType.AK_EndOfEvent) != 0)
             playing.Callback(playing.Cookie, AkCallbackType.AK_EndOfEvent,
-                new AkEventCallbackInfo { playingID = playingId, eventID = playing.EventId, gameObjID = playing.GameObject });
+                new AkEventCallbackInfo { playingID = playingId });
     }
 
     public static uint GetBufferTick() => s_bufferTick;

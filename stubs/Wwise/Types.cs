@@ -83,8 +83,6 @@ public class AkCallbackInfo
 public class AkEventCallbackInfo : AkCallbackInfo
 {
     public uint playingID;
-    public uint eventID;
-    public ulong gameObjID;
 }
 
 public static class AkCallbackManager
@@ -93,7 +91,6 @@ public static class AkCallbackManager
 
     public class InitializationSettings
     {
-        public int BufferSize = 4 * 1024;
     }
 }
 
@@ -104,19 +101,16 @@ public class AkInitializationSettings
 
 public class AkSpatialAudioInitSettings
 {
-    public uint uMaxSoundPropagationDepth = 8;
 }
 
 public class AkCommunicationSettings
 {
-    public ushort uPoolSize = 256;
 }
 
 /// <summary>The integration's settings object, with the settings blocks the engine starts from.</summary>
 public class AkWwiseInitializationSettings
 {
     public AkPanningRule DefaultPanningRule;
-    public uint maximumNumberListeners = 8;
     public uint numDefaultOutputConfigurations = 4;
     public string SoundbankPath = "Audio/GeneratedSoundBanks";
     public AkInitializationSettings InitializationSettings = new AkInitializationSettings();

@@ -39,8 +39,6 @@ namespace Moon.Wwise
 
         static readonly long[] s_totals = new long[4];
 
-        public static long Get(int counter) => s_totals[counter];
-
         public static void Increment(int counter, long amount = 1)
         {
             s_totals[counter] += amount;
@@ -52,12 +50,10 @@ namespace Moon.Wwise
     /// </summary>
     public readonly struct TotalScopedProfiler : IDisposable
     {
-        public readonly string Label;
         readonly long m_start;
 
         public TotalScopedProfiler(string label)
         {
-            Label = label;
             m_start = Stopwatch.GetTimestamp();
         }
 

@@ -48,8 +48,6 @@ namespace Moon.Wwise
     {
         readonly Dictionary<string, int> m_rtpcCounts = new Dictionary<string, int>();
 
-        public IReadOnlyDictionary<string, int> RtpcCounts => m_rtpcCounts;
-
         public void RegisterRTPC(string name)
         {
             m_rtpcCounts[name ?? string.Empty] = m_rtpcCounts.GetValueOrDefault(name ?? string.Empty) + 1;

@@ -8,12 +8,10 @@ namespace Moon.Wwise.MoonWwiseTypes
 	public readonly struct EventData
 	{
 		public readonly MediaItemFlags Flags;
-		public readonly float? MaxAttenuationRadius;
 
 		public EventData(MediaItem item)
 		{
 			Flags = item.Flags;
-			MaxAttenuationRadius = item.MaxAttenuationRadius;
 		}
 
 		public bool IsDialogue => Flags.HasFlag(MediaItemFlags.IsDialogue);
