@@ -26,13 +26,11 @@ namespace Moon.Wwise.Tests
 
         static uint Node(string dialogueEvent, params uint[] args) => AkSoundEngine.ResolveDialogueEvent(Id(dialogueEvent), args, (uint)args.Length);
 
-        static string Log(Action action)
+        static string Log(TestScene scene, Action action)
         {
-            var log = new StringWriter();
-            Debug.Output = log;
-            try { action(); }
-            finally { Debug.Output = Console.Out; }
-            return log.ToString();
+            var start = scene.Log.ToString().Length;
+            action();
+            return scene.Log.ToString()[start..];
         }
 
         [Fact]
@@ -170,11 +168,11 @@ namespace Moon.Wwise.Tests
             // An unknown guid resolves to 0 once, is reported once, and is looked up again when the guid changes.
             var unknown = Ref<EventReference>("0BADBAD0-0000-4000-8000-000000000000");
             uint posted = 1;
-            var log = Log(() => posted = unknown.Post(host.Id, this));
+            var log = Log(scene, () => posted = unknown.Post(host.Id, this));
             Assert.Equal(0u, posted);
             Assert.Contains("no short id found", log);
             Assert.Contains("post failed", log);
-            Assert.DoesNotContain("no short id", Log(() => unknown.GetId(this)));
+            Assert.DoesNotContain("no short id", Log(scene, () => unknown.GetId(this)));
             unknown.SerializedGuid = new Guid(Footstep);
             Assert.Equal(Id("Play_Footstep"), unknown.GetId(this));
 

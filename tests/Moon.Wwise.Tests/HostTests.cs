@@ -50,19 +50,13 @@ namespace Moon.Wwise.Tests
         [Fact]
         public void EmptyStartEventsPostNothingAndAnUnsetOneReportsAFailedPost()
         {
-            var log = new StringWriter();
-            Debug.Output = log;
-            try
-            {
-                using var scene = new TestScene();
-                var empty = scene.Add<SoundHost>("Empty", default, h => h.StartEvents = new EventReference[0]);
-                var unset = scene.Add<SoundHost>("Unset", default, h => h.StartEvents = new[] { new EventReference() });
+            using var scene = new TestScene();
+            var empty = scene.Add<SoundHost>("Empty", default, h => h.StartEvents = new EventReference[0]);
+            var unset = scene.Add<SoundHost>("Unset", default, h => h.StartEvents = new[] { new EventReference() });
 
-                Assert.True(AkSoundEngine.IsGameObjectRegistered(empty.Id) && AkSoundEngine.IsGameObjectRegistered(unset.Id));
-                Assert.Empty(AkSoundEngine.PlayingIds);
-                Assert.Equal("[Error] [Wwise] EventReference: post failed (context: Unset)", Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("[Error]")).TrimEnd());
-            }
-            finally { Debug.Output = Console.Out; }
+            Assert.True(AkSoundEngine.IsGameObjectRegistered(empty.Id) && AkSoundEngine.IsGameObjectRegistered(unset.Id));
+            Assert.Empty(AkSoundEngine.PlayingIds);
+            Assert.Equal("[Error] [Wwise] EventReference: post failed (context: Unset)", Assert.Single(scene.Log.ToString().Split('\n'), l => l.StartsWith("[Error]")).TrimEnd());
         }
 
         [Fact]

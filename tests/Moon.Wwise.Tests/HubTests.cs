@@ -27,27 +27,18 @@ namespace Moon.Wwise.Tests
         [Fact]
         public void BanksOfTheFolderLoadOnceTheEngineRunsThenByName()
         {
-            var log = new StringWriter();
-            Debug.Output = log;
-            try
-            {
-                using var scene = new TestScene();
-                scene.Frames(1);
-                Assert.Equal(new[] { "Init", "Main" }, AkSoundEngine.LoadedBanks.OrderBy(b => b));
-                var engine = scene.Engine.ToString();
-                Assert.True(engine.IndexOf("LoadBank Init") < engine.IndexOf("LoadBank Main"));
+            using var scene = new TestScene();
+            scene.Frames(1);
+            Assert.Equal(new[] { "Init", "Main" }, AkSoundEngine.LoadedBanks.OrderBy(b => b));
+            var engine = scene.Engine.ToString();
+            Assert.True(engine.IndexOf("LoadBank Init") < engine.IndexOf("LoadBank Main"));
 
-                scene.Hub.SoundBanks.Unload("Main");
-                scene.Hub.SoundBanks.Load("Missing");
-                scene.Hub.SoundBanks.Unload("Missing");
-                Assert.Equal(new[] { "Init" }, AkSoundEngine.LoadedBanks);
-                Assert.Contains("Missing: AK_FileNotFound", log.ToString());
-                Assert.Contains("Missing: AK_IDNotFound", log.ToString());
-            }
-            finally
-            {
-                Debug.Output = System.Console.Out;
-            }
+            scene.Hub.SoundBanks.Unload("Main");
+            scene.Hub.SoundBanks.Load("Missing");
+            scene.Hub.SoundBanks.Unload("Missing");
+            Assert.Equal(new[] { "Init" }, AkSoundEngine.LoadedBanks);
+            Assert.Contains("Missing: AK_FileNotFound", scene.Log.ToString());
+            Assert.Contains("Missing: AK_IDNotFound", scene.Log.ToString());
         }
 
         [Fact]

@@ -112,7 +112,7 @@ namespace Moon.Wwise.Tests
             var radio = scene.Add<SoundHost>("Radio", new Vector3(-10, 0, 0), h => h.SyncPosition = true);
             var listener = scene.Add<SoundListener>("Ears", new Vector3(-10, 1, 0));
             scene.Frames(1);
-            Assert.Equal(new Vector3(0, 0, 1), Assert.Single(room.Inside, e => e.Key == host).Value);
+            Assert.Equal(new Vector3(0, 0, 1), Assert.Single(room.Inside, e => ReferenceEquals(e.Key, host)).Value);
             Assert.Equal(new Vector3(0, 1, 0), Assert.Single(hall.Inside).Value);
 
             host.transform.position = new Vector3(11, 0, 0);
@@ -143,32 +143,26 @@ namespace Moon.Wwise.Tests
         [Fact]
         public void FullBuffersAndAMissingZoneProcessorLogTheirErrors()
         {
-            var log = new StringWriter();
-            var output = UnityEngine.Debug.Output;
-            UnityEngine.Debug.Output = log;
             var limits = (WwiseMoonSettings.MaxPositionSyncTasks, WwiseMoonSettings.MaxRtpcSyncTasks, WwiseMoonSettings.MaxListenerZoneTasks, WwiseMoonSettings.MaxEmitterZoneTasks);
             WwiseMoonSettings.MaxPositionSyncTasks = 1;
             WwiseMoonSettings.MaxRtpcSyncTasks = WwiseMoonSettings.MaxListenerZoneTasks = WwiseMoonSettings.MaxEmitterZoneTasks = 0;
             try
             {
-                using (var scene = new TestScene())
-                {
-                    scene.Add<SoundHost>("Emitter", default, h => h.SyncPosition = true);
-                    scene.Add<BoxEmitterZone>("Room");
-                    scene.Add<BoxListenerZone>("Hall");
-                    scene.Hub.Syncs.RegisterRTPCSync(new RtpcReference(), () => 1);
-                }
+                using var scene = new TestScene();
+                scene.Add<SoundHost>("Emitter", default, h => h.SyncPosition = true);
+                scene.Add<BoxEmitterZone>("Room");
+                scene.Add<BoxListenerZone>("Hall");
+                scene.Hub.Syncs.RegisterRTPCSync(new RtpcReference(), () => 1);
                 new WwiseSyncProcessor().RegisterEmitterZoneSync(null);
                 new WwiseSyncProcessor().RegisterListenerZoneSync(null);
+                foreach (var error in new[] { "Position Tasks buffer is full", "RTPC Tasks buffer is full", "Emitter Zone Tasks buffer is full",
+                    "Listener Zone Tasks buffer is full", "Tried registering a Emitter Zone without", "Tried registering a Listener Zone without" })
+                    Assert.Contains("[Error] [Wwise] " + error, scene.Log.ToString());
             }
             finally
             {
-                UnityEngine.Debug.Output = output;
                 (WwiseMoonSettings.MaxPositionSyncTasks, WwiseMoonSettings.MaxRtpcSyncTasks, WwiseMoonSettings.MaxListenerZoneTasks, WwiseMoonSettings.MaxEmitterZoneTasks) = limits;
             }
-            foreach (var error in new[] { "Position Tasks buffer is full", "RTPC Tasks buffer is full", "Emitter Zone Tasks buffer is full",
-                "Listener Zone Tasks buffer is full", "Tried registering a Emitter Zone without", "Tried registering a Listener Zone without" })
-                Assert.Contains("[Error] [Wwise] " + error, log.ToString());
         }
     }
 }

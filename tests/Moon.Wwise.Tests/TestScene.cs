@@ -13,17 +13,20 @@ namespace Moon.Wwise.Tests
 
     /// <summary>
     /// A scene as the game starts it: the bootstrap GameObject with WwiseIntegration (banks from the
-    /// StreamingAssets folder), the engine's lines captured in Engine. Dispose destroys the bootstrap.
+    /// StreamingAssets folder), the engine's lines captured in Engine and the host's console in Log.
+    /// Dispose destroys the bootstrap.
     /// </summary>
     public sealed class TestScene : IDisposable
     {
         public readonly GameObject Bootstrap = new GameObject("Bootstrap");
         public readonly StringWriter Engine = new StringWriter();
+        public readonly StringWriter Log = new StringWriter();
         readonly System.Collections.Generic.List<GameObject> m_objects = new System.Collections.Generic.List<GameObject>();
 
         public TestScene()
         {
             AkSoundEngine.Output = Engine;
+            Debug.Output = Log;
             Bootstrap.AddComponent<WwiseIntegration>();
         }
 
@@ -52,7 +55,7 @@ namespace Moon.Wwise.Tests
             foreach (var go in m_objects)
                 UnityEngine.Object.Destroy(go);
             UnityEngine.Object.Destroy(Bootstrap);
-            AkSoundEngine.Output = Console.Out;
+            AkSoundEngine.Output = Debug.Output = Console.Out;
         }
     }
 }
