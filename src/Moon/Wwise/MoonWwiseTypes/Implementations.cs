@@ -8,9 +8,13 @@ namespace Moon.Wwise.MoonWwiseTypes.Implementations
 	/// </summary>
 	public static class Error
 	{
+		/// <summary>
+		/// The context goes to the log as its object, not into the text: a reference as its own
+		/// context would resolve itself again to print its name.
+		/// </summary>
 		public static void Id_NotFound_Name(MediaItemReference reference, Guid guid, object context)
 		{
-			Wwise.LogError($"[Wwise] {reference.GetType().Name}: no short id found for {guid} (context: {context})");
+			Wwise.LogError($"[Wwise] {reference.GetType().Name}: no short id found for {guid}", context as UnityEngine.Object);
 		}
 
 		public static void Verify_ResultOfCall_Got_AKRESULT(MediaItemReference reference, AKRESULT result)

@@ -56,11 +56,11 @@ namespace Moon.Wwise.MoonWwiseTypes
 			if (IsGroupShortIdStale())
 			{
 				m_groupShortId = this.GetShortID(ctx, GroupGuid) ?? 0;
-				// Cached before the report, whose text may ask this reference for its name again.
-				m_groupIdCachedFor = m_mediaGroupGuid;
 
 				if (validate && m_groupShortId == 0)
 					Error.Id_NotFound_Name(this, GroupGuid, ctx);
+
+				m_groupIdCachedFor = m_mediaGroupGuid;
 			}
 
 			return m_groupShortId;
@@ -140,11 +140,11 @@ namespace Moon.Wwise.MoonWwiseTypes
 			if (IsShortIdStale())
 			{
 				m_shortId = this.GetShortID(ctx, Guid) ?? 0;
-				// Cached before the report, whose text may ask this reference for its name again.
-				m_idCachedFor = m_mediaItemGuid;
 
 				if (validate && m_shortId == 0)
 					Error.Id_NotFound_Name(this, Guid, ctx);
+
+				m_idCachedFor = m_mediaItemGuid;
 			}
 
 			return m_shortId;
