@@ -113,19 +113,26 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
         public string error { get; private set; }
-        public bool isDone { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
-        public UnityWebRequest SendWebRequest()
+        /// <summary>The file is read in the background; the operation is done once it has been read or has failed.</summary>
+        public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation(System.Threading.Tasks.Task.Run(() =>
         {
             try { downloadHandler.text = File.ReadAllText(m_path); }
             catch (IOException e) { error = e.Message; }
             catch (UnauthorizedAccessException e) { error = e.Message; }
-            isDone = true;
-            return this;
-        }
+        }));
 
         public void Dispose() { }
+    }
+
+    public class UnityWebRequestAsyncOperation
+    {
+        readonly System.Threading.Tasks.Task m_task;
+
+        internal UnityWebRequestAsyncOperation(System.Threading.Tasks.Task task) { m_task = task; }
+
+        public bool isDone => m_task.IsCompleted;
     }
 
     public class DownloadHandler

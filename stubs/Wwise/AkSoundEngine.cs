@@ -24,6 +24,7 @@ public static partial class AkSoundEngine
         public ulong GameObject;
         public readonly AkPlaylist Playlist = new AkPlaylist();
         public bool Playing;
+        public bool Closed;
     }
 
     /// <summary>Where the engine's lines go; Console by default.</summary>
@@ -74,10 +75,16 @@ public static partial class AkSoundEngine
     {
         if (!s_initialized) return AKRESULT.AK_NotInitialized;
         s_bufferTick++;
-        foreach (var pair in s_sequences.Where(s => s.Value.Playing && s.Value.Playlist.Items.Count > 0))
+        foreach (var pair in s_sequences.ToList())
         {
-            Write($"Sequence {pair.Key} plays nodes {string.Join(", ", pair.Value.Playlist.Items)}");
-            pair.Value.Playlist.Items.Clear();
+            if (pair.Value.Playing && pair.Value.Playlist.Items.Count > 0)
+            {
+                Write($"Sequence {pair.Key} plays nodes {string.Join(", ", pair.Value.Playlist.Items)}");
+                pair.Value.Playlist.Items.Clear();
+            }
+            // A closed sequence is freed once it has played what was queued.
+            if (pair.Value.Closed)
+                s_sequences.Remove(pair.Key);
         }
         foreach (var pair in s_playing.Where(p => !p.Value.Paused).ToList())
             End(pair.Key, "ends");
@@ -369,19 +376,24 @@ public static partial class AkSoundEngine
     public static AKRESULT DynamicSequenceResume(uint sequenceId, int transitionMs, AkCurveInterpolation curve) =>
         SequenceCall(sequenceId, s => { s.Playing = true; Write($"DynamicSequenceResume {sequenceId}"); });
 
+    /// <summary>Nothing more of the playlist starts; the item playing ends on its own.</summary>
+    public static AKRESULT DynamicSequenceBreak(uint sequenceId) =>
+        SequenceCall(sequenceId, s => { s.Playing = false; s.Playlist.Items.Clear(); Write($"DynamicSequenceBreak {sequenceId}"); });
+
+    /// <summary>The sequence takes no more calls; the next RenderAudio plays what is queued and frees it.</summary>
     public static AKRESULT DynamicSequenceClose(uint sequenceId) =>
-        SequenceCall(sequenceId, s => { s_sequences.Remove(sequenceId); Write($"DynamicSequenceClose {sequenceId}"); });
+        SequenceCall(sequenceId, s => { s.Closed = true; Write($"DynamicSequenceClose {sequenceId}"); });
 
     static AKRESULT SequenceCall(uint sequenceId, Action<Sequence> action)
     {
         if (!s_initialized) return AKRESULT.AK_NotInitialized;
-        if (!s_sequences.TryGetValue(sequenceId, out var sequence)) return AKRESULT.AK_IDNotFound;
+        if (!s_sequences.TryGetValue(sequenceId, out var sequence) || sequence.Closed) return AKRESULT.AK_IDNotFound;
         action?.Invoke(sequence);
         return AKRESULT.AK_Success;
     }
 
     /// <summary>Open sequences and whether each is playing.</summary>
-    public static IReadOnlyDictionary<uint, bool> OpenSequences => s_sequences.ToDictionary(s => s.Key, s => s.Value.Playing);
+    public static IReadOnlyDictionary<uint, bool> OpenSequences => s_sequences.Where(s => !s.Value.Closed).ToDictionary(s => s.Key, s => s.Value.Playing);
 }
 
 public static class AkInitializer

@@ -78,6 +78,13 @@ namespace Moon.Wwise.Tests
                 Assert.Equal(78360149u, WwiseMediaLookup.GetShortId(Guid.Parse("{F0000000-0000-4000-8000-000000000002}")));
             }
             finally { WwiseMediaLookup.EditorResolver = old; }
+
+            // A lookup made before the hub starts has no manifest; the hub's start reads it.
+            SoundbanksInfoMediaResolver.PathToSoundbanksInfo = null;
+            WwiseMediaLookup.SoundBanksInfoResolver.Initialize();
+            Assert.Null(WwiseMediaLookup.GetName(Guid.Parse("{F0000000-0000-4000-8000-000000000002}")));
+            using (new TestScene())
+                Assert.Equal("Stinger", WwiseMediaLookup.GetName(Guid.Parse("{F0000000-0000-4000-8000-000000000002}")));
         }
 
         [Theory]

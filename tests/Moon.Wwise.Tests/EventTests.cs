@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Moon.Wwise.MoonWwiseTypes;
 using UnityEngine;
 using Xunit;
@@ -89,6 +90,11 @@ namespace Moon.Wwise.Tests
             var kept = greeting.Post(host, (1u, 2u, 3u, 4u, 5u), this, leaveSeqOpen: true);
             kept.Stop(this);
             Assert.False(AkSoundEngine.OpenSequences[kept.PostId]);
+
+            var broken = greeting.Post(host, 1u, this);
+            broken.Break(this);
+            Assert.Contains($"DynamicSequenceBreak {broken.PostId}", scene.Engine.ToString());
+            Assert.False(AkSoundEngine.OpenSequences.ContainsKey(broken.PostId));
         }
 
         [Fact]
@@ -143,8 +149,9 @@ namespace Moon.Wwise.Tests
 
             // The released handle closes the sequence it was told not to leave open.
             scene.Hub.Events.Fire(greeting, host, this, (3u, 4u, 5u, 6u), leaveSeqOpen: false);
-            Assert.Contains($"[{Node("Dialogue_Greeting", 3, 4, 5, 6)}]", scene.Engine.ToString());
             Assert.Empty(AkSoundEngine.OpenSequences);
+            scene.Frames(1);
+            Assert.Contains($"plays nodes {Node("Dialogue_Greeting", 3, 4, 5, 6)}", scene.Engine.ToString());
 
             var fired = new List<WwiseEventSystem.FiredEvent>();
             scene.Hub.Events.Fired.Connect(fired.Add);
@@ -156,6 +163,20 @@ namespace Moon.Wwise.Tests
             Assert.Equal(new Vector3(7, 0, 0), fired[0].Position);
             scene.Frames(1);
             Assert.False(AkSoundEngine.IsGameObjectRegistered(artificial));
+            Assert.Empty(AkSoundEngine.OpenSequences);
+        }
+
+        [Fact]
+        public void LinesBeyondThePositionPoolAreEachPositioned()
+        {
+            using var scene = new TestScene();
+            var greeting = Ref<DialogueEventReference>(Greeting);
+            for (int i = 0; i <= WwiseMoonSettings.MaxPositionSyncTasks; i++)
+            {
+                scene.Hub.Objects.FireAndForget("Line", greeting, new Vector3(i, 0, 0), this, 1u);
+                scene.Frames(1);
+                Assert.EndsWith($"SetObjectPosition {WwiseMoonSettings.ArtificialSoundHostIdRange} ({i}, 0, 0)", scene.Engine.ToString().Split('\n').Last(l => l.Contains("SetObjectPosition")).TrimEnd());
+            }
         }
 
         [Fact]

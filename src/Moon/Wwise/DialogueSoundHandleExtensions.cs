@@ -108,8 +108,8 @@ namespace Moon.Wwise
 
         /// <summary>
         /// Fires on an artificial host taken at the position. The pooled handle is released at
-        /// once; the host goes back to the pool when the engine ends the event, or at once when
-        /// the post failed.
+        /// once; the line's sequence is closed and the host goes back to the pool when the engine
+        /// ends the event, or at once when the post failed.
         /// </summary>
         private static void FireAndForget(WwiseGameObjectSystem target, string name,
             MoonWwiseTypes.DialogueEventReference wiseEvent, UnityEngine.Vector3 position,
@@ -125,7 +125,11 @@ namespace Moon.Wwise
             if (postId == 0)
                 target.ReleaseArtificialSoundHost(host);
             else
-                WwiseManipulator.Instance.EditEventCallback(postId, AkCallbackType.AK_EndOfEvent, (cookie, type, info) => target.ReleaseArtificialSoundHost(host));
+                WwiseManipulator.Instance.EditEventCallback(postId, AkCallbackType.AK_EndOfEvent, (cookie, type, info) =>
+                {
+                    WwiseManipulator.Instance.EjectCurrentSeqOperationAndClose(postId);
+                    target.ReleaseArtificialSoundHost(host);
+                });
         }
     }
 }

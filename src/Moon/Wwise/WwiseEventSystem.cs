@@ -205,11 +205,12 @@ namespace Moon.Wwise
             }
 
             /// <summary>
-            /// A controlled sequence knows Stop, Pause and Resume only.
+            /// A controlled sequence knows Stop, Break, Pause and Resume only.
             /// </summary>
             private AKRESULT SequenceAction(AkActionOnEventType action, int transitTimeMs, AkCurveInterpolation curve) => action switch
             {
                 AkActionOnEventType.AkActionOnEventType_Stop => AkSoundEngine.DynamicSequenceStop(m_postId, transitTimeMs, curve),
+                AkActionOnEventType.AkActionOnEventType_Break => AkSoundEngine.DynamicSequenceBreak(m_postId),
                 AkActionOnEventType.AkActionOnEventType_Pause => AkSoundEngine.DynamicSequencePause(m_postId, transitTimeMs, curve),
                 AkActionOnEventType.AkActionOnEventType_Resume => AkSoundEngine.DynamicSequenceResume(m_postId, transitTimeMs, curve),
                 _ => AKRESULT.AK_NotImplemented

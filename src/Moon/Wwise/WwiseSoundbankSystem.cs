@@ -20,8 +20,9 @@ public class WwiseSoundBankSystem
     bool m_loadPending;
 
     /// <summary>
-    /// Points the engine and the manifest resolver at the banks folder; the engine is not started
-    /// yet, so the banks and packages found there are loaded by the first Update once it runs.
+    /// Points the engine and the manifest resolver at the banks folder and reads its manifest; the
+    /// engine is not started yet, so the banks and packages found there are loaded by the first
+    /// Update once it runs.
     /// </summary>
     public void Initialize(AkWwiseInitializationSettings config)
     {
@@ -29,6 +30,7 @@ public class WwiseSoundBankSystem
         m_folder = Path.Combine(Application.streamingAssetsPath, config.SoundbankPath);
         AkSoundEngine.SetBasePath(m_folder);
         SoundbanksInfoMediaResolver.PathToSoundbanksInfo = Path.Combine(m_folder, "SoundbanksInfo.json");
+        WwiseMediaLookup.ReloadSoundBanksInfo();
         m_loadPending = true;
     }
 

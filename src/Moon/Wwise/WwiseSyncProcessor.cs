@@ -351,7 +351,10 @@ namespace Moon.Wwise
         public void CommitPosition(ISoundHost artificialSoundHost)
         {
             // The slot at the current valid size is replaced, and its Id and Effectors set are
-            // reused, so the pool and its sets stay the same size.
+            // reused, so the pool and its sets stay the same size. A full buffer is first packed,
+            // which frees the slots of released hosts.
+            if (m_validPositionSyncsSize >= m_positionSyncTasks.Length)
+                DefragmentPositionTasks();
             if (m_validPositionSyncsSize >= m_positionSyncTasks.Length)
             {
                 Debug.LogError("[Wwise] Unable to commit the artificial sound host as the sync task buffer is full!");

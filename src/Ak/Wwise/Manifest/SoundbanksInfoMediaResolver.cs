@@ -41,7 +41,9 @@ namespace Ak.Wwise.Manifest
         /// </summary>
         private string ReadFileWithWWW(string filePath)
         {
-            using var request = UnityWebRequest.Get(filePath).SendWebRequest();
+            using var request = UnityWebRequest.Get(filePath);
+            var operation = request.SendWebRequest();
+            while (!operation.isDone) { }
             return request.error == null ? request.downloadHandler.text : null;
         }
 

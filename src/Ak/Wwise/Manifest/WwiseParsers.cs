@@ -113,6 +113,18 @@ namespace Ak.Wwise.Manifest
         public static SoundbanksInfoMediaResolver SoundBanksInfoResolver => m_runtimeResolver ??= new SoundbanksInfoMediaResolver(null);
         public static IWwiseMediaResolver? EditorResolver { get; set; }
 
+        /// <summary>
+        /// Reads the manifest at PathToSoundbanksInfo into the runtime resolver; one created here
+        /// has read it already.
+        /// </summary>
+        public static void ReloadSoundBanksInfo()
+        {
+            if (m_runtimeResolver == null)
+                m_runtimeResolver = new SoundbanksInfoMediaResolver(null);
+            else
+                m_runtimeResolver.Initialize();
+        }
+
         public static string? GetName(Guid guid) => Resolver.GetName(guid);
         public static uint GetShortId(Guid guid) => Resolver.GetShortId(guid);
         public static float? GetMaxAttenuation(Guid guid) => Resolver.GetMaxAttenuation(guid);
