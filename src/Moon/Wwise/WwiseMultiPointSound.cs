@@ -11,7 +11,6 @@ public class WwiseMultiPointSound : SoundHost
 {
     private void Awake()
     {
-        Initialize();
     }
 
     private void OnDestroy()
