@@ -150,7 +150,7 @@ namespace Moon.Wwise.MoonWwiseTypes
 		/// </summary>
 		public static readonly EventReference Empty = new EventReference();
 
-		public Ak.Wwise.Manifest.MediaItemFlags Flags => Ak.Wwise.Manifest.WwiseMediaLookup.Resolver.GetMediaInfo(Guid)?.Flags ?? Ak.Wwise.Manifest.MediaItemFlags.None;
+		public Ak.Wwise.Manifest.MediaItemFlags Flags => Data?.Flags ?? Ak.Wwise.Manifest.MediaItemFlags.None;
 
 		public EventData? Data => Ak.Wwise.Manifest.WwiseMediaLookup.Resolver.GetMediaInfo(Guid) is { } item ? new EventData(item) : null;
 
