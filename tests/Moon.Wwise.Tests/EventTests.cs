@@ -206,10 +206,14 @@ namespace Moon.Wwise.Tests
             stale.ReleaseHandle();
             var current = events.AllocateHandle(footstep, host);
             Assert.Throws<InvalidOperationException>(() => stale.Play(this));
+            // Sequence elements for an event that is not a sequence are refused before anything plays.
+            var notASequence = events.AllocateHandle(Ref<DialogueEventReference>(Footstep), host);
+            Assert.Throws<ArgumentException>(() => notASequence.Play(this, new[] { 1u }, null, null, null));
+            Assert.Empty(AkSoundEngine.PlayingIds);
             current.Play(this);
 
-            // Two slots are taken above; neither refused allocation took one.
-            for (int i = 2; i < WwiseMoonSettings.MaxControlledEvents; i++)
+            // Three slots are taken above; neither refused allocation took one.
+            for (int i = 3; i < WwiseMoonSettings.MaxControlledEvents; i++)
                 events.AllocateHandle(footstep, host);
             Assert.Throws<IndexOutOfRangeException>(() => events.AllocateHandle(footstep, host));
         }

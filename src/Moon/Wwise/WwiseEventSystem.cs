@@ -77,17 +77,7 @@ namespace Moon.Wwise
 
             public void Play(object context, uint[] seqArgs, int? fadeTime, AkCurveInterpolation? fadeType, bool? leaveSeqOpen)
             {
-                // The event is posted with end-of-event and duration callbacks so the state can
-                // move to Finished or Playing later. A post id of 0 means the post failed: the
-                // status then stays Idle and no sequence work is done.
-                m_postId = AkSoundEngine.PostEvent(m_event.Name, m_host, (uint)(AkCallbackType.AK_EndOfEvent | AkCallbackType.AK_Duration), CallbackInvoked, context);
-                if (m_postId == 0)
-                {
-                    DebugLogger.LogWarning($"{m_event} has no post id, skiping play call in event system");
-                    return;
-                }
-                // Sequence checks run only after the event has been posted, so an exception thrown
-                // here leaves an event already posted under m_postId.
+                // Sequence checks run before the event is posted, so a refused call plays nothing.
                 if (seqArgs != null && seqArgs.Length != 0)
                 {
                     if (!m_event.IsValid())
@@ -98,6 +88,18 @@ namespace Moon.Wwise
                     {
                         throw new ArgumentException(m_event.Name + " is not a valid sequence and can not have sequence elements, set to script/debug only, cannot call Play");
                     }
+                }
+                // The event is posted with end-of-event and duration callbacks so the state can
+                // move to Finished or Playing later. A post id of 0 means the post failed: the
+                // status then stays Idle and no sequence work is done.
+                m_postId = AkSoundEngine.PostEvent(m_event.Name, m_host, (uint)(AkCallbackType.AK_EndOfEvent | AkCallbackType.AK_Duration), CallbackInvoked, context);
+                if (m_postId == 0)
+                {
+                    DebugLogger.LogWarning($"{m_event} has no post id, skiping play call in event system");
+                    return;
+                }
+                if (seqArgs != null && seqArgs.Length != 0)
+                {
                     WwiseManipulator.Instance.AddAndApplySeqOperation(seqArgs, fadeType, fadeTime, m_postId);
                     // Only an explicit false sets the flag. Null or true clears it, which replaces
                     // the true that Bind sets for dialogue events.
