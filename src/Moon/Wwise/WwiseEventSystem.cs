@@ -673,16 +673,16 @@ namespace Moon.Wwise
         {
             // Returns 0 when the engine is not initialized or when the post fails. The post
             // requests no callbacks.
-            uint num = 0u;
+            uint postId = 0u;
             if (AkSoundEngine.IsInitialized())
             {
-                num = AkSoundEngine.PostEvent(wiseEventId, new SoundHostReference(host), 0u, null, null);
-                if (num == 0)
+                postId = AkSoundEngine.PostEvent(wiseEventId, new SoundHostReference(host), 0u, null, null);
+                if (postId == 0)
                 {
                     WwiseTracing.LogWarning($"{wiseEventId} event was not found fired, caching.");
                 }
             }
-            return RaiseFired(num, host);
+            return RaiseFired(postId, host);
         }
 
         /// <summary>

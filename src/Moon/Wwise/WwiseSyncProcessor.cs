@@ -276,9 +276,9 @@ namespace Moon.Wwise
                 else
                     task.HasChangedThisFrame = false;
 
-                var positions = m_zoneProcessor.UpdatedSoundListenerZones;
-                for (int l = 0; l < positions.Count; l++)
-                    if (soundObject.EffectorZones.Proposition_UpdateEffectorZone(m_zoneProcessor.UpdatedSoundListenerZones[l]))
+                var updatedListenerZones = m_zoneProcessor.UpdatedSoundListenerZones;
+                for (int l = 0; l < updatedListenerZones.Count; l++)
+                    if (soundObject.EffectorZones.Proposition_UpdateEffectorZone(updatedListenerZones[l]))
                         task.HasChangedThisFrame = true;
 
                 // Diegetic hosts count as changed on every frame, whether or not they moved.

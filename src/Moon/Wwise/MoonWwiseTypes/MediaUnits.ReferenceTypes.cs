@@ -251,19 +251,19 @@ namespace Moon.Wwise.MoonWwiseTypes
 		public void SetValue(object context)
 		{
 			// The group id is resolved before the state id, so a missing group is reported first.
-			var sia = GetGroupIdInternal(context);
-			SetValueFast(GetIdInternal(context), sia);
+			var groupId = GetGroupIdInternal(context);
+			SetValueFast(GetIdInternal(context), groupId);
 		}
 
 		public uint GetGroupsCurrentState(object context)
 		{
-			var sia = GetGroupIdInternal(context);
+			var groupId = GetGroupIdInternal(context);
 			// A group with no state assigned still succeeds and yields the engine's None state.
 			// Any other failing result throws instead of being verified.
-			var result = AkSoundEngine.GetState(sia, out uint state);
+			var result = AkSoundEngine.GetState(groupId, out uint state);
 
 			if (result != AKRESULT.AK_Success)
-				throw new Exception($"Could not get state group {sia} because: {result}");
+				throw new Exception($"Could not get state group {groupId} because: {result}");
 
 			//If group has no value assigned it returns None
 			return state;
