@@ -96,9 +96,9 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
     /// Subclasses do the per-frame zone work here, given both task arrays and the live span of
     /// positionTasks.
     /// </summary>
-    protected abstract void ProcessZoneTasks(ZoneProcessor<TListenerTaskData, TEmitterTaskData>.ListenerZoneTask[] listenerZoneTasks, ZoneProcessor<TListenerTaskData, TEmitterTaskData>.EmitterZoneTask[] emitterZoneTasks, PositionSyncTask[] positionTasks, int validPositionTasksSize);
+    protected abstract void ProcessZoneTasks(ListenerZoneTask[] listenerZoneTasks, EmitterZoneTask[] emitterZoneTasks, PositionSyncTask[] positionTasks, int validPositionTasksSize);
 
-    public abstract void ResetListenerTracking(ISoundHost listener, ZoneProcessor<TListenerTaskData, TEmitterTaskData>.ListenerZoneTask[] listenerTasks, PositionSyncTask[] positionTasks);
+    public abstract void ResetListenerTracking(ISoundHost listener, ListenerZoneTask[] listenerTasks, PositionSyncTask[] positionTasks);
 
     /// <summary>
     /// Tasks whose zone went away are torn down first; the listener zones due this frame are
@@ -277,9 +277,9 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
 
     private readonly List<int> m_updatedSoundListenerZones = new List<int>();
 
-    private ZoneProcessor<TListenerTaskData, TEmitterTaskData>.ListenerZoneTask[] m_listenerZoneTasks;
+    private ListenerZoneTask[] m_listenerZoneTasks;
 
-    private ZoneProcessor<TListenerTaskData, TEmitterTaskData>.EmitterZoneTask[] m_emitterZoneTasks;
+    private EmitterZoneTask[] m_emitterZoneTasks;
 
     /// <summary>
     /// Count of live entries at the front of m_listenerZoneTasks; slots past it are not in use.
@@ -291,9 +291,9 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
     /// <summary>
     /// Tasks queued for reset rather than reset on the spot.
     /// </summary>
-    private List<ZoneProcessor<TListenerTaskData, TEmitterTaskData>.ListenerZoneTask> m_listenerTasksToReset;
+    private List<ListenerZoneTask> m_listenerTasksToReset;
 
-    private List<ZoneProcessor<TListenerTaskData, TEmitterTaskData>.EmitterZoneTask> m_emitterTasksToReset;
+    private List<EmitterZoneTask> m_emitterTasksToReset;
 
     /// <summary>
     /// One listener zone slot; the Bind call supplies its zone, frame quantization and data, and
@@ -369,8 +369,7 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                bool result = m_forceFirstFrame || m_frameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % m_frameQuantinization == 0;
-                return result;
+                return m_forceFirstFrame || m_frameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % m_frameQuantinization == 0;
             }
         }
 
@@ -477,8 +476,7 @@ public abstract class ZoneProcessor<TListenerTaskData, TEmitterTaskData> : ZoneP
         {
             get
             {
-                bool result = m_forceFirstFrame || m_frameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % m_frameQuantinization == 0;
-                return result;
+                return m_forceFirstFrame || m_frameQuantinization <= 1 || SoundEffectsManager.UnityFrameCount % m_frameQuantinization == 0;
             }
         }
 

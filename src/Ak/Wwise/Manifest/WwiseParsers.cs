@@ -19,8 +19,7 @@ namespace Ak.Wwise.Manifest
         public static ParsedSoundBanksInfo FromJson(string json)
         {
             // Returns null for JSON text "null".
-            var o = Newtonsoft.Json.JsonConvert.DeserializeObject<ParsedSoundBanksInfo>(json, Manifest.Converter.Settings);
-            return o;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<ParsedSoundBanksInfo>(json, Manifest.Converter.Settings);
         }
 
         public static ParsedSoundBanksInfo FromJson(System.IO.Stream stream)
@@ -29,8 +28,7 @@ namespace Ak.Wwise.Manifest
             // must close it.
             var sr = new System.IO.StreamReader(stream);
             var jsonTextReader = new Newtonsoft.Json.JsonTextReader(sr);
-            var obj = Newtonsoft.Json.JsonSerializer.CreateDefault(Converter.Settings).Deserialize<ParsedSoundBanksInfo>(jsonTextReader);
-            return obj;
+            return Newtonsoft.Json.JsonSerializer.CreateDefault(Converter.Settings).Deserialize<ParsedSoundBanksInfo>(jsonTextReader);
         }
     }
     
