@@ -164,6 +164,11 @@ namespace Moon.Wwise.Tests
             scene.Frames(1);
             Assert.False(AkSoundEngine.IsGameObjectRegistered(artificial));
             Assert.Empty(AkSoundEngine.OpenSequences);
+
+            // A line the manifest does not hold fails its post and gives its host back at once.
+            var ghost = Ref<DialogueEventReference>("0BADBAD0-0000-4000-8000-000000000000");
+            Assert.Contains("has no post id", Log(scene, () => scene.Hub.Objects.FireAndForget("Ghost", ghost, new Vector3(2, 2, 2), this, 1u)));
+            Assert.False(AkSoundEngine.IsGameObjectRegistered(artificial));
         }
 
         [Fact]

@@ -78,13 +78,14 @@ namespace Moon.Wwise
             public void Play(object context, uint[] seqArgs, int? fadeTime, AkCurveInterpolation? fadeType, bool? leaveSeqOpen)
             {
                 // Sequence checks run before the event is posted, so a refused call plays nothing.
+                // An event the manifest does not hold has no flags to check; its post fails below.
                 if (seqArgs != null && seqArgs.Length != 0)
                 {
                     if (!m_event.IsValid())
                     {
                         throw new ArgumentException($"{m_event.Name} Invalid wise event (sequence operation), cannot call Play for {m_host.GetName()}");
                     }
-                    if (!m_event.Flags.HasFlag(MediaItemFlags.IsSequence))
+                    if (m_event.Data is { } data && !data.Flags.HasFlag(MediaItemFlags.IsSequence))
                     {
                         throw new ArgumentException(m_event.Name + " is not a valid sequence and can not have sequence elements, set to script/debug only, cannot call Play");
                     }
