@@ -11,7 +11,7 @@ namespace Moon.Wwise.Tests
     [Collection("Wwise")]
     public class EventTests
     {
-        const string Footstep = "C0000000-0000-4000-8000-000000000001", Greeting = "E0000000-0000-4000-8000-000000000001";
+        const string Footstep = "C0000000-0000-4000-8000-000000000001", Greeting = "E0000000-0000-4000-8000-000000000001", Unknown = "0BADBAD0-0000-4000-8000-000000000000";
 
         /// <summary>A reference as Unity leaves it after loading: the guid set, then OnAfterDeserialize.</summary>
         static T Ref<T>(string guid, string group = null) where T : MediaItemReference, new()
@@ -166,7 +166,7 @@ namespace Moon.Wwise.Tests
             Assert.Empty(AkSoundEngine.OpenSequences);
 
             // A line the manifest does not hold fails its post and gives its host back at once.
-            var ghost = Ref<DialogueEventReference>("0BADBAD0-0000-4000-8000-000000000000");
+            var ghost = Ref<DialogueEventReference>(Unknown);
             Assert.Contains("has no post id", Log(scene, () => scene.Hub.Objects.FireAndForget("Ghost", ghost, new Vector3(2, 2, 2), this, 1u)));
             Assert.False(AkSoundEngine.IsGameObjectRegistered(artificial));
         }
@@ -192,7 +192,7 @@ namespace Moon.Wwise.Tests
             var events = scene.Hub.Events;
 
             // An unknown guid resolves to 0 once, is reported once, and is looked up again when the guid changes.
-            var unknown = Ref<EventReference>("0BADBAD0-0000-4000-8000-000000000000");
+            var unknown = Ref<EventReference>(Unknown);
             uint posted = 1;
             var log = Log(scene, () => posted = unknown.Post(host.Id, this));
             Assert.Equal(0u, posted);
